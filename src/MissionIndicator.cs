@@ -1,0 +1,82 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MissionIndicator : MonoBehaviour {
+
+    [SerializeField]
+    private GameObject mHolder;
+    [SerializeField]
+    private Image mImage;
+    [SerializeField]
+    private Sprite mImageAnnounced;
+    [SerializeField]
+    private Sprite mImageUnlocked;
+
+    /// <summary>
+    /// Starts visible until the first game state change arrives.
+    /// </summary>
+    private bool mIsActive = true;
+
+    public void OnClick()
+    {
+        AudioPlayer.Instance.PlaySound(AudioClips.Instance.ButtonPress);
+
+        MissionId? activeMissionId = MissionState.Instance.ActiveMissionId;
+        if (!activeMissionId.HasValue)
+        {
+            return;
+        }
+
+        MissionStatus mMissionStatus = MissionState.Instance.GetMissionStatus(activeMissionId.Value);
+        // Before unlocking only the announcement is shown; from unlocking on, the progress popup.
+        if (mMissionStatus == MissionStatus.ReadyToAnnounce || mMissionStatus == MissionStatus.Announced)
+        {
+            MissionAnnouncementPopup.ShowIfMissionIsActive(PopupOpenMode.Click);
+        }
+        else if (mMissionStatus == MissionStatus.ReadyToUnlock || mMissionStatus == MissionStatus.Unlocked)
+        {
+            MissionProgressPopup.ShowIfMissionIsActive(PopupOpenMode.Click);
+        }
+    }
+
+    private void Awake()
+    {
+        MissionState.OnActiveMissionChanged += OnCurrentMissionChanged;
+        GameStateManager.OnStateChanged += OnGameStateChanged;
+
+        UpdateView();
+    }
+
+    private void OnCurrentMissionChanged()
+    {
+        UpdateView();
+    }
+
+    private void OnGameStateChanged(GameState state)
+    {
+        // Only shown on the main menu and after a level ends, never during play.
+        mIsActive = state == GameState.MainMenu || state == GameState.LevelSuccessful || state == GameState.LevelFailed;
+        UpdateView();
+    }
+
+    private void UpdateView()
+    {
+        MissionId? activeMissionId = MissionState.Instance.ActiveMissionId;
+
+        // Hidden when no mission is active, but the sprite keeps its last value.
+        mHolder.SetActive(mIsActive && activeMissionId.HasValue);
+
+        if (activeMissionId.HasValue)
+        {
+            MissionStatus mMissionStatus = MissionState.Instance.GetMissionStatus(activeMissionId.Value);
+            if (mMissionStatus == MissionStatus.ReadyToAnnounce || mMissionStatus == MissionStatus.Announced)
+            {
+                mImage.sprite = mImageAnnounced;
+            }
+            else
+            {
+                mImage.sprite = mImageUnlocked;
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class MissionUnlockController : MonoBehaviour {
+
+    public void Init(Scene scene)
+    {
+        GameRunController gameRunController = scene.GetObject<GameRunController>();
+        gameRunController.OnLevelSuccessful += OnLevelSuccessful;
+    }
+
+    private void OnLevelSuccessful(ChallengeType challengeType, int levelIndex)
+    {
+        // Only normal levels count; mission and other challenge levels never announce or unlock.
+        if (challengeType != ChallengeType.Normal)
+        {
+            return;
+        }
+
+        // levelIndex is zero-based, so finishing index 2 (level 3) announces and index 6 (level 7)
+        // unlocks.
+        int nextLevelNumber = levelIndex + 1;
+
+        // Announce missions
+        if (nextLevelNumber >= 3)
+        {
+            MissionState.Instance.MarkMissionReadyForAnnouncement(MissionId.HarmlessSpree);
+        }
+
+        // Unlock missions
+        if (nextLevelNumber >= 7)
+        {
+            MissionState.Instance.MarkMissionReadyToUnlock(MissionId.HarmlessSpree);
+        }
+    }
+}
