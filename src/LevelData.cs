@@ -35,6 +35,13 @@ public class LevelData
   }
 
 
+  public Normerix.Shape GetShapeForLevel(Int32 levelIndex)
+  {
+    Normerix.LevelInfo levelInfo = GetLevelInfo(levelIndex);
+    return new Normerix.Shape { shapeColor = levelInfo.shapeColor, shapeShadowColor = levelInfo.shapeShadowColor, radius = levelInfo.radius };
+  }
+
+
   public String GetNarrativeForLevelIndex(Int32 levelIndex)
   {
     return mLevels.levels[ClampLevelIndex(levelIndex)].narrative;

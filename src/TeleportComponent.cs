@@ -17,6 +17,7 @@ public class TeleportComponent : ComponentManager<TeleportComponent>
     public bool[] mTeleportationFinishedFlags = new bool[1];
     public Entity[] mExitEntities = new Entity[1];
     public Entity[] mPassengerEntities = new Entity[1];
+    public float[] mExitPositions = new float[1];
     public TeleportComponent(Scene scene)
         : base(scene)
     {

@@ -5,7 +5,7 @@ namespace RunAround.Utils {
     /// <summary>
     /// Maps value into [0, range), e.g. -1 with range 4 gives 3; range must not be zero.
     /// </summary>
-    public static float Wrap(float value, float range) {
+    public static float Wrap(this float value, float range) {
       return value - range * Mathf.Floor(value / range);
     }
 

@@ -1,0 +1,426 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Builds the game's scene in code, the way the Unity player loads it: one GameObject per scene
+/// behaviour, serialized fields filled by reflection (the scene's instance for a scene behaviour, a
+/// blank placeholder for an engine object), and explicit contents only where the code needs them.
+/// Everything is built inactive, then woken in order: singletons, the other behaviours, AppInit last.
+/// </summary>
+public static class SceneBuilder
+{
+	private static readonly Assembly GAME = typeof(AppInit).Assembly;
+
+	/// <summary>Behaviours on a popup root besides the one named after the popup (Popup.X → XPopup).</summary>
+	private static readonly Dictionary<string, Type[]> POPUP_EXTRAS = new Dictionary<string, Type[]>
+	{
+		{ "RestoreSuccessful", new[] { typeof(RestorePopup) } },
+		{ "MissionRevive", new[] { typeof(RevivePopup) } },
+		{ "Revive", new[] { typeof(CountdownTimerController), typeof(RvCountdownMediator) } },
+		{ "SkipLevel", new[] { typeof(CountdownTimerController), typeof(SkipLevelCountdownMediator) } },
+		{ "Store", new[] { typeof(TimerLockView) } },
+		{ "StarterPack", new[] { typeof(StarterPackTimerView) } },
+		{ "MissionProgress", new[] { typeof(HarmlessSpreeProgressIndicator), typeof(MissionTimerView) } },
+	};
+
+	/// <summary>
+	/// Behaviours placed explicitly (prefabs, popup roots, pages, cells), not as scene objects; nor is
+	/// LevelSelectorPopup, which nothing opens.
+	/// </summary>
+	private static readonly Type[] PLACED =
+	{
+		typeof(Collision), typeof(AnimationCompletionNotifier), typeof(ChestOpenNotifier), typeof(Trail),
+		typeof(GridLayout), typeof(TutorialController), typeof(TutorialScript), typeof(PagingScroll),
+		typeof(PageIndicatorView), typeof(Mission),
+	};
+
+	private static readonly Dictionary<Type, Component> smScene = new Dictionary<Type, Component>();
+	private static readonly List<GameObject> smRoots = new List<GameObject>();
+	private static Transform smWorld;
+	private static RectTransform smMiddleArea;
+	private static GameObject smPrefabs;
+	private static bool smBuilt;
+
+	/// <summary>The scene's instance of a behaviour (the first one placed).</summary>
+	public static T Get<T>() where T : Component
+	{
+		Component component;
+		return smScene.TryGetValue(typeof(T), out component) ? (T)component : null;
+	}
+
+	/// <summary>Every instance of the type in the scene, inactive ones included.</summary>
+	public static Component[] FindAll(Type type)
+	{
+		return smRoots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(type.IsInstanceOfType).ToArray();
+	}
+
+	public static void Build()
+	{
+		if (smBuilt)
+		{
+			ClearStaticEvents();
+		}
+		smBuilt = true;
+		smScene.Clear();
+		smRoots.Clear();
+
+		// Camera.main is the first camera, so the main camera is made first.
+		GameObject camera = Root("Main Camera", false, true);
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		Root("EventSystem", false, true).AddComponent<EventSystem>();
+		smWorld = Root("World", false, true).transform;
+		smMiddleArea = (RectTransform)Root("MiddleArea", true, true).transform;
+		smMiddleArea.anchorMin = new Vector2(0, 0.2f);
+		smMiddleArea.anchorMax = new Vector2(1, 0.8f);
+		smPrefabs = Root("Prefabs", false, false);
+
+		List<Type> sceneTypes = GAME.GetTypes()
+			.Where(t => IsGameType(t) && t.IsSubclassOf(typeof(MonoBehaviour)) && !t.IsAbstract && !PLACED.Any(p => p.IsAssignableFrom(t))
+				&& t.Name != "LevelSelectorPopup")
+			.OrderBy(t => t == typeof(AppInit) ? 2 : IsSingleton(t) ? 0 : 1).ThenBy(t => t.Name).ToList();
+		foreach (Type type in sceneTypes)
+		{
+			Add(Root(type.Name, true, false), type);
+		}
+		BuildPopups();
+		BuildAssets();
+		BuildContents();
+
+		foreach (GameObject root in smRoots.ToArray())
+		{
+			foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				if (IsGameType(behaviour.GetType()))
+				{
+					Fill(behaviour, behaviour);
+				}
+			}
+		}
+
+		foreach (Type type in sceneTypes)
+		{
+			smScene[type].gameObject.SetActive(true);
+		}
+	}
+
+	/// <summary>Popup roots in Popup order, each with its popup behaviour and helpers.</summary>
+	private static void BuildPopups()
+	{
+		var popups = new GameObject[Enum.GetValues(typeof(Popup)).Cast<int>().Max() + 1];
+		foreach (string name in Enum.GetNames(typeof(Popup)))
+		{
+			int index = (int)Enum.Parse(typeof(Popup), name);
+			GameObject root = popups[index] ?? (popups[index] = Root("Popup." + name, true, false));
+			Type own = GAME.GetType(name + "Popup");
+			Type[] extras;
+			foreach (Type type in (own != null ? new[] { own } : new Type[0]).Concat(POPUP_EXTRAS.TryGetValue(name, out extras) ? extras : new Type[0]))
+			{
+				Add(root, type);
+			}
+		}
+		Set(Get<PopupManager>(), "mPopups", popups);
+
+		// The tutorial: paging scroll of one page per tutorial script, each with its own Factory and
+		// LevelView, and a page indicator with one dot per page.
+		GameObject tutorial = popups[(int)Popup.Tutorial];
+		GameObject scroll = Child(tutorial, "Scroll");
+		Add(scroll, typeof(PagingScroll));
+		RectTransform content = (RectTransform)Child(scroll, "Content").transform;
+		scroll.GetComponent<ScrollRect>().content = content;
+		GameObject indicator = Child(tutorial, "PageIndicator");
+		foreach (Type script in GAME.GetTypes().Where(t => t.IsSubclassOf(typeof(TutorialScript)) && !t.IsAbstract).OrderBy(t => t.Name))
+		{
+			GameObject page = Child(content.gameObject, script.Name);
+			foreach (Type type in new[] { typeof(Factory), typeof(LevelView), script, typeof(TutorialController) })
+			{
+				Add(page, type);
+			}
+			Child(indicator, "Dot").AddComponent<Image>();
+		}
+		Add(indicator, typeof(PageIndicatorView));
+
+		// The chest of the mission popup: its Open clip ends with the chest-opened event.
+		GameObject chest = Child(popups[(int)Popup.MissionProgress], "Chest");
+		Set(Get<MissionProgressPopup>(), "mChestAnimator", chest.AddComponent<Animator>()).AddEvent("Open", 1f, "OnChestOpened");
+		chest.AddComponent<ChestOpenNotifier>();
+	}
+
+	/// <summary>The scriptable objects: skins and clips by their enums, and the prefabs the factory instantiates.</summary>
+	private static void BuildAssets()
+	{
+		string[] skins = Enum.GetNames(typeof(Skin));
+		var skinsHolder = Asset<SkinsHolder>();
+		skinsHolder.Skins = skins.Select(s => Child(smPrefabs, "Skin." + s)).ToArray();
+		skinsHolder.UnlockedThumbnails = skins.Select(s => new Sprite { name = s }).ToArray();
+		skinsHolder.SkinNames = skins;
+		skinsHolder.AchievementDescriptions = skins.Select(s => "You unlocked " + s).ToArray();
+		skinsHolder.RequiredActions = skins.Select(s => "Keep running to unlock " + s).ToArray();
+
+		var prefabs = Asset<Prefabs>();
+		GameObject player = Child(smPrefabs, "Player", false);
+		Shape(player, false, 0.4f);
+		GameObject body = Child(player, "Body", false);
+		body.AddComponent<SpriteRenderer>();
+		body.AddComponent<Animator>().AddEvent("Death", 1f, "OnAnimationComplete");
+		body.AddComponent<AnimationCompletionNotifier>();
+		Child(player, "DirtTrail", false).AddComponent<ParticleSystem>();
+		Add(Child(player, "Trail", false), typeof(Trail));
+		prefabs.Player = player;
+
+		// Shapes stand on their pivot and extend one unit up (entities are scaled by the level data).
+		int entityTypes = Enum.GetValues(typeof(EntityType)).Cast<int>().Max() + 1;
+		GameObject[] entities = new GameObject[entityTypes], signs = new GameObject[entityTypes];
+		for (int i = 0; i < entityTypes; i++)
+		{
+			string kind = Enum.GetName(typeof(EntityType), i);
+			bool round = kind.Contains("Circle") || kind.Contains("Cannon") || kind.Contains("Projectile");
+			foreach (GameObject[] prefabArray in new[] { entities, signs })
+			{
+				GameObject prefab = prefabArray[i] = Child(smPrefabs, (prefabArray == signs ? "WarningSign." : "Entity.") + kind, false);
+				prefab.AddComponent<SpriteRenderer>();
+				if (kind != "TeleportExit")
+				{
+					Shape(prefab, !round, 0.5f);
+				}
+				if (kind == "Teleport")
+				{
+					GameObject portal = Child(prefab, "Portal", false);
+					portal.AddComponent<Animator>().AddEvent("Open", 0.5f, "OnObstacleAnimationComplete");
+					portal.AddComponent<AnimationCompletionNotifier>();
+				}
+			}
+		}
+		prefabs.Entities = entities;
+		prefabs.WarningSigns = signs;
+
+		foreach (Type type in GAME.GetTypes().Where(t => IsGameType(t) && t.IsSubclassOf(typeof(ScriptableObject))))
+		{
+			Fill(Asset(type), null);
+		}
+	}
+
+	/// <summary>Contents of scene objects that the generic filling cannot guess.</summary>
+	private static void BuildContents()
+	{
+		var postGameRunScreen = Get<PostGameRunScreen>();
+		Set(postGameRunScreen, "mPostGameRunObject", postGameRunScreen.gameObject);
+		Set(Get<Factory>(), "mParentNode", smWorld);
+		Set(Get<AppInit>(), "mTapAnimation", Child(Get<AppInit>().gameObject, "TapAnimation")).AddComponent<Animator>();
+
+		GameObject holder = Get<MissionHolder>().gameObject;
+		Set(Get<MissionHolder>(), "mMissions", Enum.GetNames(typeof(MissionId))
+			.Select(id => (Mission)Add(Child(holder, id), GAME.GetType(id + "Mission"))).ToArray());
+
+		// Level and skin selectors: the grid the cells go under is also the grid their layout positions.
+		foreach (Component selector in new Component[] { Get<LevelSelector>(), Get<SkinSelector>() })
+		{
+			var grid = Child(selector.gameObject, "Grid").AddComponent<GridLayoutGroup>();
+			Set(selector, "mGrid", grid);
+			Set(Add(Child(selector.gameObject, "GridLayout"), typeof(GridLayout)), "mGrid", grid);
+		}
+
+		GameObject levelCell = Child(smPrefabs, "LevelCell");
+		GameObject levelHolder = Child(levelCell, "Holder");
+		GameObject levelButton = Child(levelHolder, "LevelButton");
+		levelButton.AddComponent<Image>();
+		levelButton.AddComponent<Button>();
+		Child(levelHolder, "Label").AddComponent<Text>();
+		Set(Get<LevelSelector>(), "mButtonCellPrefab", levelCell);
+
+		GameObject skinCell = Child(smPrefabs, "SkinCell");
+		GameObject skinButton = Child(Child(skinCell, "Holder"), "Button");
+		skinButton.AddComponent<Button>();
+		Child(skinButton, "Thumbnail").AddComponent<Image>();
+		Child(skinCell, "Label").AddComponent<Text>();
+		Set(Get<SkinSelector>(), "mButtonCellPrefab", skinCell);
+
+		GameObject creditEntry = Child(smPrefabs, "CreditEntry");
+		Child(creditEntry, "LeftText").AddComponent<Text>();
+		Child(creditEntry, "RightText").AddComponent<Text>();
+		Set(Get<CreditsPopup>(), "mCreditEntryPrefab", creditEntry);
+	}
+
+	/// <summary>
+	/// Fills the serialized fields left empty: a game behaviour is looked up in the owner's tree, then
+	/// in its parents' trees, then the scene's instance; an engine object is a blank one (components on
+	/// a new child of the owner); arrays of engine objects get placeholders.
+	/// </summary>
+	private static void Fill(object target, Component owner)
+	{
+		for (Type type = target.GetType(); type != null && IsGameType(type); type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && field.GetValue(target) == null)
+				{
+					object value = Make(field.FieldType, field.Name, owner);
+					if (value != null)
+					{
+						field.SetValue(target, value);
+					}
+				}
+			}
+		}
+	}
+
+	private static object Make(Type type, string name, Component owner)
+	{
+		if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
+		{
+			Array array = Array.CreateInstance(type.GetElementType(), 8);
+			for (int i = 0; i < array.Length; i++)
+			{
+				array.SetValue(Make(type.GetElementType(), name + i, owner), i);
+			}
+			return array;
+		}
+		if (name == "mWorld")
+		{
+			return smWorld;
+		}
+		if (name == "mMiddleArea")
+		{
+			return smMiddleArea;
+		}
+		if (typeof(ScriptableObject).IsAssignableFrom(type))
+		{
+			return Asset(type);
+		}
+		if (IsGameType(type))
+		{
+			for (Transform t = owner.transform; t != null; t = t.parent)
+			{
+				Component found = t.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			Component component;
+			return smScene.TryGetValue(type, out component) ? component : null;
+		}
+		if (type == typeof(GameObject))
+		{
+			return Child(owner.gameObject, name);
+		}
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			GameObject child = Child(owner.gameObject, name);
+			return typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
+		}
+		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+		{
+			var blank = (UnityEngine.Object)Activator.CreateInstance(type, true);
+			blank.name = name;
+			return blank;
+		}
+		return null;
+	}
+
+	private static GameObject Root(string name, bool ui, bool active)
+	{
+		GameObject root = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+		root.SetActive(active);
+		smRoots.Add(root);
+		return root;
+	}
+
+	private static GameObject Child(GameObject parent, string name, bool ui = true)
+	{
+		GameObject child = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+		child.transform.SetParent(parent.transform, false);
+		return child;
+	}
+
+	/// <summary>Adds a behaviour with the components it requires; the first one placed is the scene's.</summary>
+	private static Component Add(GameObject gameObject, Type type)
+	{
+		foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+		{
+			if (gameObject.GetComponent(required.m_Type0) == null)
+			{
+				gameObject.AddComponent(required.m_Type0);
+			}
+		}
+		Component component = gameObject.AddComponent(type);
+		if (!smScene.ContainsKey(type))
+		{
+			smScene[type] = component;
+		}
+		return component;
+	}
+
+	/// <summary>A "Collision" child with a trigger collider: a box of side 1 or a circle, standing on the pivot.</summary>
+	private static void Shape(GameObject prefab, bool box, float radius)
+	{
+		GameObject collision = Child(prefab, "Collision", false);
+		Collider2D collider;
+		if (box)
+		{
+			collider = collision.AddComponent<BoxCollider2D>();
+			((BoxCollider2D)collider).size = Vector2.one;
+		}
+		else
+		{
+			collider = collision.AddComponent<CircleCollider2D>();
+			((CircleCollider2D)collider).radius = radius;
+		}
+		collider.isTrigger = true;
+		collider.offset = new Vector2(0, 0.5f);
+		collision.AddComponent<Collision>();
+	}
+
+	private static readonly Dictionary<Type, ScriptableObject> smAssets = new Dictionary<Type, ScriptableObject>();
+
+	private static T Asset<T>() where T : ScriptableObject { return (T)Asset(typeof(T)); }
+
+	private static ScriptableObject Asset(Type type)
+	{
+		ScriptableObject asset;
+		if (!smAssets.TryGetValue(type, out asset) || !asset)
+		{
+			asset = smAssets[type] = (ScriptableObject)Activator.CreateInstance(type, true);
+			asset.name = type.Name;
+		}
+		return asset;
+	}
+
+	private static T Set<T>(object target, string field, T value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+		return value;
+	}
+
+	/// <summary>The game's own types (the engine and SDK stand-ins share the assembly).</summary>
+	private static bool IsGameType(Type type)
+	{
+		return type.Assembly == GAME && (type.Namespace == null || !(type.Namespace.StartsWith("UnityEngine") || type.Namespace.StartsWith("TabTale")));
+	}
+
+	private static bool IsSingleton(Type type)
+	{
+		return type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Any(f => f.FieldType == type);
+	}
+
+	/// <summary>A second scene in one process (tests): the first scene's static event subscribers are dropped.</summary>
+	private static void ClearStaticEvents()
+	{
+		smAssets.Clear();
+		foreach (Type type in GAME.GetTypes().Where(t => IsGameType(t) && !t.ContainsGenericParameters))
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.IsLiteral)
+				{
+					field.SetValue(null, null);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when an interstitial ad is closed or was not shown.
+/// </summary>
+public delegate void InterstitialCallback();

@@ -1,0 +1,8 @@
+/// <summary>
+/// Order follows AnalyticsController.MISSION_CONTINUATION.
+/// </summary>
+public enum MissionContinuation
+{
+	None,
+	AutoContinue
+}

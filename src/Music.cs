@@ -1,0 +1,9 @@
+/// <summary>
+/// Level music; the value indexes AudioClips.Music.
+/// </summary>
+public enum Music
+{
+	Standard,
+	Slow,
+	Fast
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Values index NarrativeIcons.Sprites.
+/// </summary>
+public enum NarrativeIcon
+{
+	None,
+	Next
+}

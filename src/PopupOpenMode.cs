@@ -1,0 +1,5 @@
+public enum PopupOpenMode
+{
+	Auto,
+	Click
+}

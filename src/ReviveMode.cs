@@ -1,0 +1,6 @@
+public enum ReviveMode
+{
+	Regular,
+	MissionTimed,
+	MissionUntimed
+}

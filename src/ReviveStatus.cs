@@ -1,0 +1,10 @@
+/// <summary>
+/// Order follows AnalyticsController.REVIVE_STATES.
+/// </summary>
+public enum ReviveStatus
+{
+	NotOffered,
+	NoRevivesLeft,
+	RvNotAvailable,
+	Offered
+}

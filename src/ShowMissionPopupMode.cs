@@ -1,0 +1,5 @@
+public enum ShowMissionPopupMode
+{
+	ShowProgressOnce,
+	ShowProgressUnconditionally
+}

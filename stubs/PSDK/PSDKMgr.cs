@@ -1,0 +1,121 @@
+// Stand-in for the game's SDK (PSDK), written from the game's calls: the manager that sets the SDK
+// up and hands out its services. Every call the game makes that a player would notice is printed on
+// one line to standard output as "[psdk] <what was asked>" (analytics events: see PsdkAnalytics.cs).
+using System;
+
+namespace TabTale.Plugins.PSDK
+{
+	public class PSDKMgr
+	{
+		private static readonly PSDKMgr smInstance = new PSDKMgr();
+
+		private PsdkLocationManager mLocations;
+		private PsdkRewardedAds mRewardedAds;
+		private PsdkBanners mBanners;
+		private PsdkNativeCampaign mNativeCampaign;
+		private PsdkBilling mBilling;
+		private PsdkAnalytics mAnalytics;
+		private PsdkSocial mSocial;
+		private PsdkConsent mConsent;
+		private PsdkRateUs mRateUs;
+		private PsdkAppLifeCycleManager mAppLifeCycleManager;
+		private PsdkGameLevelData mGameLevelData;
+
+		public static PSDKMgr Instance
+		{
+			get
+			{
+				return smInstance;
+			}
+		}
+
+		private PSDKMgr()
+		{
+			CreateServices();
+		}
+
+		/// <summary>
+		/// Always succeeds; starts from fresh services and a fresh event system.
+		/// </summary>
+		public bool Setup(string language = null, string configJson = null)
+		{
+			PsdkSingleton<PsdkEventSystem>.Renew();
+			CreateServices();
+			PsdkUtils.Print("setup");
+			return true;
+		}
+
+		private void CreateServices()
+		{
+			mLocations = new PsdkLocationManager();
+			mRewardedAds = new PsdkRewardedAds();
+			mBanners = new PsdkBanners();
+			mNativeCampaign = new PsdkNativeCampaign();
+			mBilling = new PsdkBilling();
+			mAnalytics = new PsdkAnalytics();
+			mSocial = new PsdkSocial();
+			mConsent = new PsdkConsent();
+			mRateUs = new PsdkRateUs();
+			mAppLifeCycleManager = new PsdkAppLifeCycleManager();
+			mGameLevelData = new PsdkGameLevelData();
+		}
+
+		/// <summary>
+		/// Raises ready, rewarded-ad-ready and configuration-loaded in the next frame, each on its own
+		/// as separate callbacks would arrive.
+		/// </summary>
+		public void AppIsReady()
+		{
+			PsdkUtils.Print("appIsReady");
+			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
+			eventSystem.Later(eventSystem.RaiseReady);
+			eventSystem.Later(eventSystem.RaiseRewardedAdReady);
+			eventSystem.Later(eventSystem.RaiseConfigurationLoaded);
+		}
+
+		/// <summary>
+		/// The game handles the back button itself.
+		/// </summary>
+		public bool OnBackPressed()
+		{
+			PsdkUtils.Print("onBackPressed -> false");
+			return false;
+		}
+
+		public IPsdkLocationManagerService GetLocationManagerService() { return mLocations; }
+		public IPsdkRewardedAds GetRewardedAdsService() { return mRewardedAds; }
+		public IPsdkBanners GetBannersService() { return mBanners; }
+		public IPsdkNativeCampaign GetNativeCampaign() { return mNativeCampaign; }
+		public IPsdkBilling GetBilling() { return mBilling; }
+		public IPsdkAnalytics GetAnalyticsService() { return mAnalytics; }
+		public IPsdkSocial GetSocial() { return mSocial; }
+		public IPsdkConsent GetConsentService() { return mConsent; }
+		public IPsdkRateUs GetRateUs() { return mRateUs; }
+		public IPsdkAppLifeCycleManager GetAppLifecycleManager() { return mAppLifeCycleManager; }
+		public IPsdkGameLevelData GetGameLevelDataService() { return mGameLevelData; }
+	}
+
+	public static class PsdkUtils
+	{
+		public static void NativeLog(string msg)
+		{
+			Print(msg);
+		}
+
+		internal static void Print(string text)
+		{
+			Console.WriteLine("[psdk] " + text);
+		}
+	}
+
+	public interface IPsdkService
+	{
+		void psdkStartedEvent();
+	}
+
+	public interface IPsdkAppsFlyer : IPsdkService
+	{
+		void ReportPurchase(string price, string currency);
+		IPsdkAppsFlyer GetImplementation();
+	}
+}

@@ -1,0 +1,96 @@
+// Stand-in for the game's SDK (PSDK), written from the game's calls: ads. A location (interstitial,
+// session start, more apps) is always ready; Show raises shown in the next frame and closed in the
+// frame after. The rewarded ad is always ready and reports a completed view in the next frame.
+// Banners and native campaigns print what is asked (a native campaign always shows).
+using UnityEngine;
+
+namespace TabTale.Plugins.PSDK
+{
+	public interface IPsdkLocationManagerService
+	{
+		long ReportLocation(string location);
+		bool IsLocationReady(string location);
+		long Show(string location);
+	}
+
+	public interface IPsdkRewardedAds
+	{
+		bool IsAdReady();
+		bool ShowAd();
+	}
+
+	public interface IPsdkBanners
+	{
+		bool Show();
+	}
+
+	public interface IPsdkNativeCampaign
+	{
+		bool ShowLocation(string location, RectTransform videoRect, Camera guiCamera);
+		void HideLocation(string location);
+	}
+
+	internal class PsdkLocationManager : IPsdkLocationManagerService
+	{
+		public long ReportLocation(string location)
+		{
+			return 0L;
+		}
+
+		public bool IsLocationReady(string location)
+		{
+			return true;
+		}
+
+		public long Show(string location)
+		{
+			PsdkUtils.Print("location show " + location);
+			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
+			eventSystem.Later(() =>
+			{
+				eventSystem.RaiseShown(location);
+				eventSystem.Later(() => eventSystem.RaiseClosed(location));
+			});
+			return 0L;
+		}
+	}
+
+	internal class PsdkRewardedAds : IPsdkRewardedAds
+	{
+		public bool IsAdReady()
+		{
+			return true;
+		}
+
+		public bool ShowAd()
+		{
+			PsdkUtils.Print("rewarded show");
+			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
+			eventSystem.Later(() => eventSystem.RaiseRewardedAdClosed(true));
+			return true;
+		}
+	}
+
+	internal class PsdkBanners : IPsdkBanners
+	{
+		public bool Show()
+		{
+			PsdkUtils.Print("banner show");
+			return true;
+		}
+	}
+
+	internal class PsdkNativeCampaign : IPsdkNativeCampaign
+	{
+		public bool ShowLocation(string location, RectTransform videoRect, Camera guiCamera)
+		{
+			PsdkUtils.Print("nativeCampaign show " + location);
+			return true;
+		}
+
+		public void HideLocation(string location)
+		{
+			PsdkUtils.Print("nativeCampaign hide " + location);
+		}
+	}
+}
