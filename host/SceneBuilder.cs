@@ -29,8 +29,8 @@ public static class SceneBuilder
 	};
 
 	/// <summary>
-	/// Behaviours placed explicitly (prefabs, popup roots, pages, cells), not as scene objects; nor is
-	/// LevelSelectorPopup, which nothing opens.
+	/// Behaviours placed explicitly (prefabs, pages, cells), not as scene objects; nor are the popups
+	/// and their helpers (LevelSelectorPopup, which nothing opens, is left out).
 	/// </summary>
 	private static readonly Type[] PLACED =
 	{
@@ -81,8 +81,8 @@ public static class SceneBuilder
 		smPrefabs = Root("Prefabs", false, false);
 
 		List<Type> sceneTypes = GAME.GetTypes()
-			.Where(t => IsGameType(t) && t.IsSubclassOf(typeof(MonoBehaviour)) && !t.IsAbstract && !PLACED.Any(p => p.IsAssignableFrom(t))
-				&& t.Name != "LevelSelectorPopup")
+			.Where(t => IsGameType(t) && t.IsSubclassOf(typeof(MonoBehaviour)) && !t.IsAbstract && !t.Name.EndsWith("Popup")
+				&& !PLACED.Concat(POPUP_EXTRAS.Values.SelectMany(v => v)).Any(p => p.IsAssignableFrom(t)))
 			.OrderBy(t => t == typeof(AppInit) ? 2 : IsSingleton(t) ? 0 : 1).ThenBy(t => t.Name).ToList();
 		foreach (Type type in sceneTypes)
 		{

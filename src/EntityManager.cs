@@ -33,8 +33,8 @@ public class EntityManager
 	}
 
 	/// <summary>
-	/// Removes the entity's component from every manager through its DestroyComponent, so overrides
-	/// and destruction hooks run. The entity counts as dead from the start, so hooks may destroy
+	/// Removes the entity's components from every manager that has one, through its DestroyComponent,
+	/// so overrides and destruction hooks run. The entity counts as dead from the start, so hooks may destroy
 	/// other entities, or this one again; destroying a dead or stale entity does nothing.
 	/// </summary>
 	public void DestroyEntity(Entity entity)
@@ -60,7 +60,7 @@ public class EntityManager
 	}
 
 	/// <summary>
-	/// Called by Scene.AddComponent with the manager's DestroyComponent.
+	/// Called by Scene.AddComponent for each component manager.
 	/// </summary>
 	public void AddComponentDestroyer(Action<Entity> destroyComponent)
 	{

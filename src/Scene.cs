@@ -24,13 +24,20 @@ public class Scene
 	}
 
 	/// <summary>
-	/// The entity manager is given the manager's DestroyComponent, so destroying an entity removes
-	/// its component here too.
+	/// Destroying an entity then removes its component from this manager too. DestroyComponent is
+	/// only called when the entity has the component, since overrides such as TeleportComponent's
+	/// raise their event for any entity they are given.
 	/// </summary>
 	public void AddComponent<T>(T manager) where T : ComponentManager<T>
 	{
 		mComponents[typeof(T)] = manager;
-		mEntityManager.AddComponentDestroyer(manager.DestroyComponent);
+		mEntityManager.AddComponentDestroyer(entity =>
+		{
+			if (manager.GetComponentIndexOptional(entity).IsValid())
+			{
+				manager.DestroyComponent(entity);
+			}
+		});
 	}
 
 	public T GetComponent<T>() where T : ComponentManager<T>

@@ -9,55 +9,31 @@ namespace TabTale.Plugins.PSDK
 	{
 		private static readonly PSDKMgr smInstance = new PSDKMgr();
 
-		private PsdkLocationManager mLocations;
-		private PsdkRewardedAds mRewardedAds;
-		private PsdkBanners mBanners;
-		private PsdkNativeCampaign mNativeCampaign;
-		private PsdkBilling mBilling;
-		private PsdkAnalytics mAnalytics;
-		private PsdkSocial mSocial;
-		private PsdkConsent mConsent;
-		private PsdkRateUs mRateUs;
-		private PsdkAppLifeCycleManager mAppLifeCycleManager;
-		private PsdkGameLevelData mGameLevelData;
+		private readonly PsdkLocationManager mLocations = new PsdkLocationManager();
+		private readonly PsdkRewardedAds mRewardedAds = new PsdkRewardedAds();
+		private readonly PsdkBanners mBanners = new PsdkBanners();
+		private readonly PsdkNativeCampaign mNativeCampaign = new PsdkNativeCampaign();
+		private readonly PsdkAnalytics mAnalytics = new PsdkAnalytics();
+		private readonly PsdkConsent mConsent = new PsdkConsent();
+		private readonly PsdkRateUs mRateUs = new PsdkRateUs();
+		private readonly PsdkAppLifeCycleManager mAppLifeCycleManager = new PsdkAppLifeCycleManager();
+		private readonly PsdkGameLevelData mGameLevelData = new PsdkGameLevelData();
+		private PsdkBilling mBilling = new PsdkBilling();
+		private PsdkSocial mSocial = new PsdkSocial();
 
-		public static PSDKMgr Instance
-		{
-			get
-			{
-				return smInstance;
-			}
-		}
-
-		private PSDKMgr()
-		{
-			CreateServices();
-		}
+		public static PSDKMgr Instance { get { return smInstance; } }
 
 		/// <summary>
-		/// Always succeeds; starts from fresh services and a fresh event system.
+		/// Always succeeds; starts from a fresh event system, billing and sign-in, so a scene built
+		/// again in the same process keeps nothing of the one before.
 		/// </summary>
 		public bool Setup(string language = null, string configJson = null)
 		{
 			PsdkSingleton<PsdkEventSystem>.Renew();
-			CreateServices();
+			mBilling = new PsdkBilling();
+			mSocial = new PsdkSocial();
 			PsdkUtils.Print("setup");
 			return true;
-		}
-
-		private void CreateServices()
-		{
-			mLocations = new PsdkLocationManager();
-			mRewardedAds = new PsdkRewardedAds();
-			mBanners = new PsdkBanners();
-			mNativeCampaign = new PsdkNativeCampaign();
-			mBilling = new PsdkBilling();
-			mAnalytics = new PsdkAnalytics();
-			mSocial = new PsdkSocial();
-			mConsent = new PsdkConsent();
-			mRateUs = new PsdkRateUs();
-			mAppLifeCycleManager = new PsdkAppLifeCycleManager();
-			mGameLevelData = new PsdkGameLevelData();
 		}
 
 		/// <summary>
@@ -97,15 +73,8 @@ namespace TabTale.Plugins.PSDK
 
 	public static class PsdkUtils
 	{
-		public static void NativeLog(string msg)
-		{
-			Print(msg);
-		}
-
-		internal static void Print(string text)
-		{
-			Console.WriteLine("[psdk] " + text);
-		}
+		public static void NativeLog(string msg) { Print(msg); }
+		internal static void Print(string text) { Console.WriteLine("[psdk] " + text); }
 	}
 
 	public interface IPsdkService

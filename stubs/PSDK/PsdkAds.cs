@@ -32,15 +32,8 @@ namespace TabTale.Plugins.PSDK
 
 	internal class PsdkLocationManager : IPsdkLocationManagerService
 	{
-		public long ReportLocation(string location)
-		{
-			return 0L;
-		}
-
-		public bool IsLocationReady(string location)
-		{
-			return true;
-		}
+		public long ReportLocation(string location) { return 0L; }
+		public bool IsLocationReady(string location) { return true; }
 
 		public long Show(string location)
 		{
@@ -57,10 +50,7 @@ namespace TabTale.Plugins.PSDK
 
 	internal class PsdkRewardedAds : IPsdkRewardedAds
 	{
-		public bool IsAdReady()
-		{
-			return true;
-		}
+		public bool IsAdReady() { return true; }
 
 		public bool ShowAd()
 		{
@@ -88,9 +78,6 @@ namespace TabTale.Plugins.PSDK
 			return true;
 		}
 
-		public void HideLocation(string location)
-		{
-			PsdkUtils.Print("nativeCampaign hide " + location);
-		}
+		public void HideLocation(string location) { PsdkUtils.Print("nativeCampaign hide " + location); }
 	}
 }

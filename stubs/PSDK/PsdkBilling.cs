@@ -63,20 +63,9 @@ namespace TabTale.Plugins.PSDK
 			PsdkEventSystem.Instance.RaiseBillingPurchased(CreateResult(iapId, BILLING_RESULT.SUCCESS, BILLING_ERROR.NONE));
 		}
 
-		public void InitBilling()
-		{
-			PsdkUtils.Print("billing init");
-		}
-
-		public bool IsPurchased(string itemId)
-		{
-			return mPurchased.Contains(itemId);
-		}
-
-		public string GetLocalizedPriceString(string itemId)
-		{
-			return string.Empty;
-		}
+		public void InitBilling() { PsdkUtils.Print("billing init"); }
+		public bool IsPurchased(string itemId) { return mPurchased.Contains(itemId); }
+		public string GetLocalizedPriceString(string itemId) { return string.Empty; }
 
 		public void PurchaseItem(string itemId)
 		{
@@ -92,10 +81,7 @@ namespace TabTale.Plugins.PSDK
 			eventSystem.Later(() => eventSystem.RaiseBillingPurchaseRestored(false));
 		}
 
-		public string GetMainId(string iapId)
-		{
-			return iapId;
-		}
+		public string GetMainId(string iapId) { return iapId; }
 
 		private static PurchaseIAPResult CreateResult(string itemId, BILLING_RESULT result, BILLING_ERROR error)
 		{

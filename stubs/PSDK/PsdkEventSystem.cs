@@ -33,12 +33,9 @@ namespace TabTale.Plugins.PSDK
 		}
 
 		/// <summary>
-		/// Setup starts from a fresh object, so a scene built again drops the handlers of the one before.
+		/// The next use creates a fresh object, without the handlers of the one before.
 		/// </summary>
-		internal static void Renew()
-		{
-			smInstance = null;
-		}
+		internal static void Renew() { smInstance = null; }
 	}
 
 	public class PsdkEventSystem : PsdkSingleton<PsdkEventSystem>
@@ -61,10 +58,7 @@ namespace TabTale.Plugins.PSDK
 		/// <summary>
 		/// Runs the action in the next frame.
 		/// </summary>
-		internal void Later(Action action)
-		{
-			StartCoroutine(NextFrame(action));
-		}
+		internal void Later(Action action) { StartCoroutine(NextFrame(action)); }
 
 		private IEnumerator NextFrame(Action action)
 		{
@@ -72,54 +66,15 @@ namespace TabTale.Plugins.PSDK
 			action();
 		}
 
-		internal void RaiseReady()
-		{
-			onPsdkReady?.Invoke();
-		}
-
-		internal void RaiseRewardedAdReady()
-		{
-			onRewardedAdIsReadyEvent?.Invoke();
-		}
-
-		internal void RaiseConfigurationLoaded()
-		{
-			onConfigurationLoaded?.Invoke();
-		}
-
-		internal void RaiseShown(string location)
-		{
-			onShownEvent?.Invoke(location, 0L);
-		}
-
-		internal void RaiseClosed(string location)
-		{
-			onClosedEvent?.Invoke(location, 0L);
-		}
-
-		internal void RaiseEngagementComplete(string decisionPoint, Dictionary<string, object> response)
-		{
-			OnRequestEngagementCompleteEvent?.Invoke(decisionPoint, response);
-		}
-
-		internal void RaiseRewardedAdClosed(bool isSuccess)
-		{
-			onRewardedAdDidClosedWithResultEvent?.Invoke(isSuccess);
-		}
-
-		internal void RaiseSocialAuthenticate(bool isSuccess)
-		{
-			onSocialAuthenticate?.Invoke(isSuccess);
-		}
-
-		internal void RaiseBillingPurchased(PurchaseIAPResult result)
-		{
-			onBillingPurchased?.Invoke(result);
-		}
-
-		internal void RaiseBillingPurchaseRestored(bool isSuccess)
-		{
-			onBillingPurchaseRestored?.Invoke(isSuccess);
-		}
+		internal void RaiseReady() { onPsdkReady?.Invoke(); }
+		internal void RaiseRewardedAdReady() { onRewardedAdIsReadyEvent?.Invoke(); }
+		internal void RaiseConfigurationLoaded() { onConfigurationLoaded?.Invoke(); }
+		internal void RaiseShown(string location) { onShownEvent?.Invoke(location, 0L); }
+		internal void RaiseClosed(string location) { onClosedEvent?.Invoke(location, 0L); }
+		internal void RaiseEngagementComplete(string decisionPoint, Dictionary<string, object> response) { OnRequestEngagementCompleteEvent?.Invoke(decisionPoint, response); }
+		internal void RaiseRewardedAdClosed(bool isSuccess) { onRewardedAdDidClosedWithResultEvent?.Invoke(isSuccess); }
+		internal void RaiseSocialAuthenticate(bool isSuccess) { onSocialAuthenticate?.Invoke(isSuccess); }
+		internal void RaiseBillingPurchased(PurchaseIAPResult result) { onBillingPurchased?.Invoke(result); }
+		internal void RaiseBillingPurchaseRestored(bool isSuccess) { onBillingPurchaseRestored?.Invoke(isSuccess); }
 	}
 }

@@ -43,15 +43,8 @@ namespace TabTale.Plugins.PSDK
 	{
 		private bool mIsAuthenticated;
 
-		public void Init()
-		{
-			PsdkUtils.Print("social init");
-		}
-
-		public bool IsAuthenticated()
-		{
-			return mIsAuthenticated;
-		}
+		public void Init() { PsdkUtils.Print("social init"); }
+		public bool IsAuthenticated() { return mIsAuthenticated; }
 
 		public void Authenticate()
 		{
@@ -67,15 +60,8 @@ namespace TabTale.Plugins.PSDK
 			PsdkUtils.Print("social signOut");
 		}
 
-		public void SetPlayerScore(string leaderboardId, int score)
-		{
-			PsdkUtils.Print("leaderboard setPlayerScore " + leaderboardId + " " + score);
-		}
-
-		public void ShowLeaderboard()
-		{
-			PsdkUtils.Print("leaderboard show");
-		}
+		public void SetPlayerScore(string leaderboardId, int score) { PsdkUtils.Print("leaderboard setPlayerScore " + leaderboardId + " " + score); }
+		public void ShowLeaderboard() { PsdkUtils.Print("leaderboard show"); }
 
 		public bool ReportProgress(string achievementId, float progress)
 		{
@@ -83,39 +69,23 @@ namespace TabTale.Plugins.PSDK
 			return true;
 		}
 
-		public void ShowAchievements()
-		{
-			PsdkUtils.Print("achievements show");
-		}
+		public void ShowAchievements() { PsdkUtils.Print("achievements show"); }
 	}
 
 	internal class PsdkConsent : IPsdkConsent
 	{
-		public bool ShouldShowPrivacyPolicyOption()
-		{
-			return false;
-		}
-
-		public void ShowPrivacySettings()
-		{
-			PsdkUtils.Print("consent showPrivacySettings");
-		}
+		public bool ShouldShowPrivacyPolicyOption() { return false; }
+		public void ShowPrivacySettings() { PsdkUtils.Print("consent showPrivacySettings"); }
 	}
 
 	internal class PsdkRateUs : IPsdkRateUs
 	{
-		public void Show(bool b)
-		{
-			PsdkUtils.Print("rateUs show " + b);
-		}
+		public void Show(bool b) { PsdkUtils.Print("rateUs show " + b); }
 	}
 
 	internal class PsdkAppLifeCycleManager : IPsdkAppLifeCycleManager
 	{
-		public void SetConfigParams(int a, int b, int c)
-		{
-			PsdkUtils.Print("lifecycle setConfigParams " + a + " " + b + " " + c);
-		}
+		public void SetConfigParams(int a, int b, int c) { PsdkUtils.Print("lifecycle setConfigParams " + a + " " + b + " " + c); }
 	}
 
 	/// <summary>
@@ -123,9 +93,6 @@ namespace TabTale.Plugins.PSDK
 	/// </summary>
 	internal class PsdkGameLevelData : IPsdkGameLevelData
 	{
-		public string GetDataFileContent(string fileName, string extension)
-		{
-			return null;
-		}
+		public string GetDataFileContent(string fileName, string extension) { return null; }
 	}
 }
