@@ -104,7 +104,7 @@ public static class Commands
 		return type.IsEnum ? Enum.Parse(type, value) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>The game state, the open popups, the coins and the text of the active labels.</summary>
+	/// <summary>The game state, the open popups, the coins, what stands in the world and the text of the active labels.</summary>
 	private static void PrintScreen()
 	{
 		var states = (IEnumerable)typeof(GameStateManager).GetField("mStateStack", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -112,9 +112,11 @@ public static class Commands
 		Console.WriteLine("state: " + string.Join(" > ", states.Cast<object>()));
 		Console.WriteLine("popups: " + string.Join(" > ", popups.Cast<object>()));
 		Console.WriteLine("coins: " + CoinManager.Instance.TotalCoins);
+		Console.WriteLine("world: " + string.Join(", ", Enumerable.Range(0, SceneBuilder.World.childCount).Select(SceneBuilder.World.GetChild).Where(t => t.gameObject.activeInHierarchy)
+			.Select(t => string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.00}, {2:0.00})", t.name.Replace("(Clone)", ""), t.position.x, t.position.y))));
 		foreach (Text label in UnityEngine.Object.FindObjectsOfType<Text>())
 		{
-			if (!string.IsNullOrEmpty(label.text))
+			if (label.enabled && !string.IsNullOrEmpty(label.text))
 			{
 				Console.WriteLine("  " + label.name + ": " + label.text.Replace('\n', ' '));
 			}

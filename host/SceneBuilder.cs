@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -46,6 +47,9 @@ public static class SceneBuilder
 	private static GameObject smPrefabs;
 	private static bool smBuilt;
 
+	/// <summary>The world root: players and obstacles are made under it.</summary>
+	public static Transform World { get { return smWorld; } }
+
 	/// <summary>The scene's instance of a behaviour (the first one placed).</summary>
 	public static T Get<T>() where T : Component
 	{
@@ -68,6 +72,7 @@ public static class SceneBuilder
 		smBuilt = true;
 		smScene.Clear();
 		smRoots.Clear();
+		smAssets.Clear();
 
 		// Camera.main is the first camera, so the main camera is made first.
 		GameObject camera = Root("Main Camera", false, true);
@@ -249,34 +254,41 @@ public static class SceneBuilder
 	/// <summary>
 	/// Fills the serialized fields left empty: a game behaviour is looked up in the owner's tree, then
 	/// in its parents' trees, then the scene's instance; an engine object is a blank one (components on
-	/// a new child of the owner); arrays of engine objects get placeholders.
+	/// a new child of the owner, a label under the object of the field with the same stem, as
+	/// mBestLevelText under mBestLevelPanel); arrays of engine objects get placeholders.
 	/// </summary>
 	private static void Fill(object target, Component owner)
 	{
+		var holders = new Dictionary<string, GameObject>();
 		for (Type type = target.GetType(); type != null && IsGameType(type); type = type.BaseType)
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && field.GetValue(target) == null)
 				{
-					object value = Make(field.FieldType, field.Name, owner);
-					if (value != null)
+					string stem = Regex.Replace(field.Name, "[A-Z][a-z0-9]*$", "");
+					GameObject holder;
+					object value = Make(field.FieldType, field.Name, owner,
+						field.FieldType == typeof(Text) && holders.TryGetValue(stem, out holder) ? holder : owner == null ? null : owner.gameObject);
+					field.SetValue(target, value);
+					GameObject made = value as GameObject ?? (value is Component c && !IsGameType(c.GetType()) ? c.gameObject : null);
+					if (made != null && stem.Length > 1 && !holders.ContainsKey(stem))
 					{
-						field.SetValue(target, value);
+						holders[stem] = made;
 					}
 				}
 			}
 		}
 	}
 
-	private static object Make(Type type, string name, Component owner)
+	private static object Make(Type type, string name, Component owner, GameObject parent)
 	{
 		if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
 		{
 			Array array = Array.CreateInstance(type.GetElementType(), 8);
 			for (int i = 0; i < array.Length; i++)
 			{
-				array.SetValue(Make(type.GetElementType(), name + i, owner), i);
+				array.SetValue(Make(type.GetElementType(), name + i, owner, parent), i);
 			}
 			return array;
 		}
@@ -307,11 +319,11 @@ public static class SceneBuilder
 		}
 		if (type == typeof(GameObject))
 		{
-			return Child(owner.gameObject, name);
+			return Child(parent, name);
 		}
 		if (typeof(Component).IsAssignableFrom(type))
 		{
-			GameObject child = Child(owner.gameObject, name);
+			GameObject child = Child(parent, name);
 			return typeof(Transform).IsAssignableFrom(type) ? child.transform : child.AddComponent(type);
 		}
 		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
@@ -411,7 +423,6 @@ public static class SceneBuilder
 	/// <summary>A second scene in one process (tests): the first scene's static event subscribers are dropped.</summary>
 	private static void ClearStaticEvents()
 	{
-		smAssets.Clear();
 		foreach (Type type in GAME.GetTypes().Where(t => IsGameType(t) && !t.ContainsGenericParameters))
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

@@ -59,7 +59,7 @@ public class LevelSelector : MonoBehaviour
             float scale = levelInfo.radius;
             buttonCell.GetChild(0).localScale = new Vector3(scale, scale, 1);
 
-            Button button = buttonCell.GetComponentInChildren<Button>();
+            Button button = buttonCell.GetComponentInChildren<Button>(true);
             // The loop variable is copied so each listener keeps its own level index.
             int levelIndexCapture = levelIndex;
             button.onClick.AddListener(() => OnLevelButtonClicked(levelIndexCapture));
@@ -89,7 +89,7 @@ public class LevelSelector : MonoBehaviour
             return;
         }
         RectTransform buttonCell = mButtonCells[levelIndex];
-        Text text = buttonCell.GetComponentInChildren<Text>();
+        Text text = buttonCell.GetComponentInChildren<Text>(true);
         text.text = (levelIndex + 1).ToString();
 
         Normerix.LevelInfo levelInfo = LevelData.Instance.GetLevelInfo(levelIndex);

@@ -97,10 +97,10 @@ public class SkinSelector : MonoBehaviour
 			var buttonCell = buttonCellObj.transform as RectTransform;
 			mButtonCells[skinIndex] = buttonCell;
 
-			var label = buttonCell.GetComponentInChildren<Text>();
+			var label = buttonCell.GetComponentInChildren<Text>(true);
 			label.text = mSkinsHolder.SkinNames[skinIndex];
 
-			var button = buttonCell.GetComponentInChildren<Button>();
+			var button = buttonCell.GetComponentInChildren<Button>(true);
 			// The index is copied into a local so that each listener keeps its own skin's index.
 			var skinIndexCapture = skinIndex;
 			button.onClick.AddListener(() => OnSkinButtonClicked(skinIndexCapture));

@@ -325,6 +325,7 @@ public class Statistics : MonoBehaviour {
         Utils.ResizeUpwards(ref mData.deathsByLevel, levelIndex + 1);
 
         mData.deathsByLevel[levelIndex]++;
+        Save();
 
         if (OnDeathsByLevelChanged != null) {
             OnDeathsByLevelChanged(mData.deathsByLevel[levelIndex], levelIndex);

@@ -1,0 +1,58 @@
+using System.Linq;
+using Normerix;
+using Xunit;
+
+public class LevelDataTests
+{
+	// Level indices past the last read the last level's info and definition (one cached definition per clamped index); only level 5 is difficult.
+	[Fact]
+	public void IndicesPastTheLastClampToTheLastLevel()
+	{
+		LevelData data = LevelData.Instance;
+
+		Assert.Equal(16, data.LevelCount);
+		Assert.Same(data.GetLevelInfo(15), data.GetLevelInfo(40));
+		Assert.Equal("THE LAST CIRCLE", data.GetNarrativeForLevelIndex(16));
+		Assert.Equal(0.5f, data.GetShapeForLevel(99).radius);
+		Assert.Same(data.GetLevelDefinition(15), data.GetLevelDefinition(20));
+		Assert.Same(data.GetLevelDefinition(20), data.GetLevelDefinition(15));
+		for (int i = 0; i < 18; i++)
+		{
+			Assert.Equal(i == 4 ? Difficulty.Difficult : Difficulty.Normal, data.GetDifficultyForLevel(i));
+		}
+	}
+
+	// Every level file parses and builds through the game's level start, each in a fresh scene: its radius, one player, a warning sign of the element's type per ground element, cannons at once, then every sign spawns its obstacle; past the last, only the player.
+	[Fact]
+	public void EveryLevelBuildsItsElements()
+	{
+		for (int i = 0; i <= 16; i++)
+		{
+			TestScene.Start();
+			Scene scene = TestScene.Scene;
+			GameElement[] elements = i < 16 ? LevelData.Instance.GetLevelDefinition(i).gameElements : new GameElement[0];
+			GameElement[] grounds = elements.Where(e => e.item != "cannon").ToArray();
+
+			SceneBuilder.Get<GameRunController>().StartLevel(i, LevelMode.Practice, ChallengeType.Regular);
+			string output = TestScene.Run("wait 0.05");
+
+			Assert.Equal(LevelData.Instance.GetLevelInfo(i).radius, scene.GetObject<LevelShape>().Radius);
+			Assert.Equal(1, scene.GetComponent<PlayerComponent>().GetComponentCount().Id);
+			SpawnerComponent spawners = scene.GetComponent<SpawnerComponent>();
+			Assert.Equal(grounds.Length, spawners.GetComponentCount().Id);
+			Assert.Equal(elements.Length - grounds.Length, scene.GetComponent<ProjectileSpawnerComponent>().GetComponentCount().Id);
+			EntityDefinitionComponent definitions = scene.GetComponent<EntityDefinitionComponent>();
+			for (int s = 0; s < spawners.GetComponentCount().Id; s++)
+			{
+				EntityType type = definitions.mEntityDefinitions[definitions.GetComponentIndex(spawners.mDefinitionEntities[s]).Id].entityType;
+				Assert.Equal(grounds[s].item, type.ToString(), true);
+			}
+
+			output += TestScene.Run("wait 1");
+			Assert.Equal(0, spawners.GetComponentCount().Id);
+			Assert.True(scene.GetComponent<PositionComponent>().GetComponentCount().Id >= 1 + elements.Length, "level " + (i + 1));
+			Assert.DoesNotContain("Failed to create", output);
+			Assert.DoesNotContain("Exception", output);
+		}
+	}
+}

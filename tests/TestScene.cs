@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game's scene the way the host does, with a fresh PlayerPrefs file, and drives it with
+/// the host's commands, returning what the game printed meanwhile.
+/// </summary>
+public static class TestScene
+{
+	/// <summary>Builds and wakes the scene and runs one frame; returns what it printed.</summary>
+	public static string Start(bool online = true, string prefsFile = null)
+	{
+		EngineLoop.Reset();
+		PlayerPrefs.FilePath = prefsFile ?? NewPrefsFile();
+		Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+		// A new process would start the game's static state afresh: run its static initializers again.
+		foreach (Type type in typeof(AppInit).Assembly.GetTypes())
+		{
+			if ((type.Namespace == null || type.Namespace == "Normerix") && type.TypeInitializer != null && !type.ContainsGenericParameters)
+			{
+				type.TypeInitializer.Invoke(null, null);
+			}
+		}
+		return Capture(() =>
+		{
+			SceneBuilder.Build();
+			EngineLoop.RunFrame();
+		});
+	}
+
+	/// <summary>The main scene's ECS registry.</summary>
+	public static Scene Scene
+	{
+		get { return (Scene)typeof(AppInit).GetField("mScene", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SceneBuilder.Get<AppInit>()); }
+	}
+
+	public static string NewPrefsFile()
+	{
+		return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+	}
+
+	/// <summary>Runs host commands (tap, wait 2, click Type.Method arg, back, screen …); returns the output.</summary>
+	public static string Run(params string[] commands)
+	{
+		return Capture(() =>
+		{
+			foreach (string command in commands)
+			{
+				Commands.Run(command);
+			}
+		});
+	}
+
+	private static string Capture(Action action)
+	{
+		TextWriter previous = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(previous);
+		}
+		return output.ToString();
+	}
+}
