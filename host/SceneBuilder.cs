@@ -43,6 +43,7 @@ public static class SceneBuilder
 	private static readonly Dictionary<Type, Component> smScene = new Dictionary<Type, Component>();
 	private static readonly List<GameObject> smRoots = new List<GameObject>();
 	private static Transform smWorld;
+	private static Transform smWorldView;
 	private static RectTransform smMiddleArea;
 	private static GameObject smPrefabs;
 	private static bool smBuilt;
@@ -80,6 +81,9 @@ public static class SceneBuilder
 		camera.AddComponent<Camera>();
 		Root("EventSystem", false, true).AddComponent<EventSystem>();
 		smWorld = Root("World", false, true).transform;
+		// The views' mWorld (shifted on the title, hidden after a run) is kept apart from the entities'
+		// parent: a level built from the post-game screen must find its animators, colliders and sprites.
+		smWorldView = Root("WorldView", false, true).transform;
 		smMiddleArea = (RectTransform)Root("MiddleArea", true, true).transform;
 		smMiddleArea.anchorMin = new Vector2(0, 0.2f);
 		smMiddleArea.anchorMax = new Vector2(1, 0.8f);
@@ -294,7 +298,7 @@ public static class SceneBuilder
 		}
 		if (name == "mWorld")
 		{
-			return smWorld;
+			return smWorldView;
 		}
 		if (name == "mMiddleArea")
 		{

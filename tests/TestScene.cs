@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 
 /// <summary>
@@ -15,12 +16,28 @@ public static class TestScene
 		EngineLoop.Reset();
 		PlayerPrefs.FilePath = prefsFile ?? NewPrefsFile();
 		Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
-		// A new process would start the game's static state afresh: run its static initializers again.
+		// A new process would start the game's static state afresh: clear its static fields, then run
+		// its static initializers again (called through IL: the runtime runs a type initializer once).
 		foreach (Type type in typeof(AppInit).Assembly.GetTypes())
 		{
-			if ((type.Namespace == null || type.Namespace == "Normerix") && type.TypeInitializer != null && !type.ContainsGenericParameters)
+			if ((type.Namespace != null && type.Namespace != "Normerix") || type.ContainsGenericParameters)
 			{
-				type.TypeInitializer.Invoke(null, null);
+				continue;
+			}
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
+			}
+			if (type.TypeInitializer != null)
+			{
+				DynamicMethod rerun = new DynamicMethod("rerun", null, null, type.Module, true);
+				ILGenerator il = rerun.GetILGenerator();
+				il.Emit(OpCodes.Call, type.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				rerun.Invoke(null, null);
 			}
 		}
 		return Capture(() =>

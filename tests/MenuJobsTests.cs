@@ -1,0 +1,120 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuJobsTests
+{
+	private static void AssertNoException(string output)
+	{
+		Assert.DoesNotContain("Exception:", output);
+	}
+
+	private static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	/// <summary>Starts on the title and opens the menu from the HUD.</summary>
+	private static string OpenMenu()
+	{
+		return TestScene.Start() + TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked");
+	}
+
+	// Switching sound, music and vibration off saves each in PlayerPrefs, mutes the audio sources and updates the menu's toggles.
+	[Fact]
+	public void SettingsTogglesAreSavedAndApplied()
+	{
+		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnSoundToggle false", "click MenuPopup.OnMusicToggle false", "click MenuPopup.OnVibrationToggle false");
+		Assert.Equal(0, PlayerPrefs.GetInt("sound", 1));
+		Assert.Equal(0, PlayerPrefs.GetInt("music", 1));
+		Assert.Equal(0, PlayerPrefs.GetInt("vibration", 1));
+		Assert.Equal(0f, Field<AudioSource>(AudioPlayer.Instance, "mSoundSource").volume);
+		Assert.Equal(0f, Field<AudioSource>(AudioPlayer.Instance, "mMusicSource").volume);
+		Assert.False(Field<Toggle>(SceneBuilder.Get<MenuPopup>(), "mVibrationToggle").isOn);
+		AssertNoException(output);
+	}
+
+	// Credits opens the credits popup over the menu, listing its name/role rows; close returns to the menu.
+	[Fact]
+	public void CreditsOpenOverTheMenu()
+	{
+		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnCreditsClicked", "screen");
+		Assert.Contains("popups: Menu > Credits", output);
+		Assert.Contains("LeftText: Riley Stanhope", output);
+		Assert.Contains("RightText: CEO", output);
+		output += TestScene.Run("click CreditsPopup.OnCloseButtonClicked", "screen");
+		Assert.Contains("popups: Menu\n", output);
+		AssertNoException(output);
+	}
+
+	// The menu shows the privacy-settings button (the consent service asks for no policy links); it opens the consent settings.
+	[Fact]
+	public void PrivacySettingsOpenTheConsentSettings()
+	{
+		string output = OpenMenu();
+		MenuPopup menu = SceneBuilder.Get<MenuPopup>();
+		Assert.True(Field<GameObject>(menu, "mPrivacySettingsButton").activeSelf);
+		Assert.False(Field<GameObject>(menu, "mPrivacyPolicyButton").activeSelf);
+		output += TestScene.Run("click MenuPopup.OnPrivacySettingsButtonClicked");
+		Assert.Contains("[psdk] consent showPrivacySettings", output);
+		AssertNoException(output);
+	}
+
+	// Sign-in authenticates and swaps the login button for the logout one; sign-out swaps them back.
+	[Fact]
+	public void SignInAndOutSwapTheButtons()
+	{
+		string output = OpenMenu();
+		MenuPopup menu = SceneBuilder.Get<MenuPopup>();
+		GameObject login = Field<Button>(menu, "mGpgsLoginButton").gameObject, logout = Field<Button>(menu, "mGpgsLogoutButton").gameObject;
+		Assert.True(login.activeSelf && !logout.activeSelf);
+
+		output += TestScene.Run("click MenuPopup.OnGpgsLoginButtonClicked", "wait 0.1");
+		Assert.Contains("[psdk] social authenticate", output);
+		Assert.True(GpgsLoginService.Instance.IsLoggedIn());
+		Assert.True(!login.activeSelf && logout.activeSelf);
+
+		output += TestScene.Run("click MenuPopup.OnGpgsLogoutButtonClicked");
+		Assert.Contains("[psdk] social signOut", output);
+		Assert.False(GpgsLoginService.Instance.IsLoggedIn());
+		Assert.True(login.activeSelf && !logout.activeSelf);
+		AssertNoException(output);
+	}
+
+	// Achievements from the menu are shown by the SDK, no popup opened.
+	[Fact]
+	public void AchievementsAreShown()
+	{
+		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnAchievementsClicked", "screen");
+		Assert.Contains("[psdk] achievements show", output);
+		Assert.Contains("popups: Menu\n", output);
+		AssertNoException(output);
+	}
+
+	// Rate-us from the menu shows the store rating and marks the rating given, so the auto prompt is not offered again.
+	[Fact]
+	public void RateUsMarksTheRatingGiven()
+	{
+		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnRateUsClicked");
+		Assert.Contains("[psdk] rateUs show False", output);
+		Assert.Equal(1, PlayerPrefs.GetInt("wasRateGiven"));
+		AssertNoException(output);
+	}
+
+	// The tutorial button opens the tutorial pages; each page's demo runner moves around its circle.
+	[Fact]
+	public void TutorialPagesRun()
+	{
+		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnTutorialButtonClicked", "screen");
+		Assert.Contains("popups: Menu > Tutorial", output);
+		Transform[] runners = SceneBuilder.FindAll(typeof(TutorialController))
+			.Select(c => Field<Transform>(c.GetComponent<Factory>(), "mParentNode")).Select(n => Enumerable.Range(0, n.childCount).Select(n.GetChild).First(t => t.name.StartsWith("Player"))).ToArray();
+		Vector3[] before = runners.Select(r => r.position).ToArray();
+		output += TestScene.Run("wait 0.5");
+		Assert.Equal(3, runners.Length);
+		Assert.All(runners, r => Assert.NotEqual(before[System.Array.IndexOf(runners, r)], r.position));
+		AssertNoException(output);
+	}
+}

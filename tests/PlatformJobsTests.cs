@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlatformJobsTests
+{
+	private static void AssertNoException(string output)
+	{
+		Assert.DoesNotContain("Exception:", output);
+	}
+
+	/// <summary>Starts with currentLevel = bestLevel = index (1 is level 2, layout P).</summary>
+	private static string StartAt(int index)
+	{
+		string prefs = TestScene.NewPrefsFile();
+		PlayerPrefs.FilePath = prefs;
+		PlayerPrefs.SetInt("currentLevel", index);
+		PlayerPrefs.SetInt("bestLevel", index);
+		return TestScene.Start(true, prefs);
+	}
+
+	/// <summary>The state and popup stacks as `screen` prints them ("state: … | popups: …").</summary>
+	private static string Stacks()
+	{
+		string[] lines = TestScene.Run("screen").Split('\n');
+		return lines[0] + " | " + lines[1];
+	}
+
+	/// <summary>The runner's transform in the world (the main scene's player, or the title's demo runner).</summary>
+	private static Transform Runner()
+	{
+		return Enumerable.Range(0, SceneBuilder.World.childCount).Select(SceneBuilder.World.GetChild).First(t => t.name.StartsWith("Player"));
+	}
+
+	// Back on the title asks to exit (Yes quits); in level or skin selection it returns to the title; with a popup open it closes it; on the fail screen it goes to the title.
+	[Fact]
+	public void BackButtonActsByState()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 1.1", "back");
+		Assert.Equal("state: Title | popups: ExitConfirmation", Stacks());
+		output += TestScene.Run("back");
+		Assert.Equal("state: Title | popups: ", Stacks());
+
+		foreach (var (open, opened) in new[] { ("TitleScreen.OnLevelSelectButtonClick", "Title > LevelSelection | popups: "),
+			("ButtonPanel.OnSkinButtonClicked", "Title > SkinSelection | popups: "), ("HudView.OnMenuButtonClicked", "Title | popups: Menu") })
+		{
+			output += TestScene.Run("click " + open);
+			Assert.Equal("state: " + opened, Stacks());
+			output += TestScene.Run("back");
+			Assert.Equal("state: Title | popups: ", Stacks());
+		}
+
+		output += TestScene.Run("back", "click ExitConfirmationPopup.OnYesButtonClicked");
+		Assert.True(Application.QuitRequested);
+
+		output += StartAt(1) + TestScene.Run("wait 1", "tap", "wait 3");
+		Assert.Equal("state: LevelFailed | popups: ", Stacks());
+		output += TestScene.Run("back", "wait 0.1");
+		Assert.Contains("[psdk] location show backToMainMenu", output);
+		Assert.Equal("state: Title | popups: ", Stacks());
+		AssertNoException(output);
+	}
+
+	// Winning a regular level reports the level number as the leaderboard score.
+	[Fact]
+	public void LevelWonSetsTheLeaderboardScore()
+	{
+		string output = StartAt(1) + TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 10");
+		Assert.Contains("[psdk] leaderboard setPlayerScore YOUR_LEADERBOARD_ID 2", output);
+		AssertNoException(output);
+	}
+
+	// Level 1's tutorial freezes the run at "TAP TO JUMP" (the runner stands still) until a tap, then the run goes on.
+	[Fact]
+	public void InteractiveTutorialWaitsForTheTap()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 1", "tap", "wait 2", "screen");
+		Assert.Contains("mTutorialLabel: TAP TO JUMP", output);
+		Vector3 frozen = Runner().position;
+		output += TestScene.Run("wait 1");
+		Assert.Equal(frozen, Runner().position);
+
+		output += TestScene.Run("tap", "wait 0.3");
+		Assert.NotEqual(frozen, Runner().position);
+		Assert.Contains("[analytics] tutorialStep {stepType=mandatory, tutorialName=FTUE, tutorialStepID=1", output);
+		Assert.Contains("state: InGame", TestScene.Run("screen"));
+		AssertNoException(output);
+	}
+
+	// On the title the demo runner laps the circle, off the ground (radius 0.5) whenever it passes a spike (±45°), and starts a new lap.
+	[Fact]
+	public void TitleDemoJumpsTheSpikes()
+	{
+		string output = TestScene.Start();
+		int spikesPassed = 0;
+		bool atSpike = false;
+		for (int step = 0; step < 200; step++)
+		{
+			output += TestScene.Run("wait 0.05");
+			Vector3 position = Runner().position;
+			float angle = Mathf.Atan2(position.y, position.x) * Mathf.Rad2Deg;
+			bool wasAtSpike = atSpike;
+			atSpike = Mathf.Abs(Mathf.Abs(angle) - 45f) < 5f;
+			if (atSpike)
+			{
+				Assert.True(position.magnitude < 0.45f, "on the ground at a spike, angle " + angle);
+				spikesPassed += wasAtSpike ? 0 : 1;
+			}
+		}
+		// -45°, +45°, then -45° again on the next lap.
+		Assert.Equal(3, spikesPassed);
+		Assert.Contains("state: Title", TestScene.Run("screen"));
+		AssertNoException(output);
+	}
+
+	// The post-game screen shows the current level's narrative from the level info, and follows a level picked there.
+	[Fact]
+	public void PostGameScreenShowsTheLevelNarrative()
+	{
+		string output = StartAt(1) + TestScene.Run("wait 1", "tap", "wait 3", "screen");
+		Assert.Contains("state: LevelFailed", output);
+		Assert.Contains("mLevelNarrative: " + LevelData.Instance.GetNarrativeForLevelIndex(1), output);
+		Assert.Contains("mLevelNarrative: MIND THE SPIKES", output);
+
+		output += TestScene.Run("click PostGameRunScreen.OnLevelSelectButtonClick", "click LevelSelector.OnLevelButtonClicked 0", "screen");
+		Assert.Contains("mLevelNarrative: LEARN TO JUMP", output);
+		AssertNoException(output);
+	}
+}

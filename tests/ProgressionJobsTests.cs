@@ -1,0 +1,112 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// One test per progression job (level map, skip, missions, statistics), driving the real scene;
+/// the shared steps are GameplayJobsTests' helpers.
+/// </summary>
+public class ProgressionJobsTests
+{
+	private static string Run(params string[] commands)
+	{
+		return TestScene.Run(commands);
+	}
+
+	// The level map opens from the title; a locked level is refused, an unlocked one becomes current and is played on the next tap.
+	[Fact]
+	public void LevelSelectionStartsAnUnlockedLevel()
+	{
+		string output = GameplayJobsTests.StartAt(3) + Run("wait 1", "click TitleScreen.OnLevelSelectButtonClick");
+		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
+		output += Run("click LevelSelector.OnLevelButtonClicked 4");
+		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
+		Assert.Equal(3, ProfileState.CurrentLevel);
+		output += Run("click LevelSelector.OnLevelButtonClicked 1");
+		Assert.Equal("Title", GameplayJobsTests.Screen("state"));
+		Assert.Equal(1, PlayerPrefs.GetInt("currentLevel"));
+		output += Run("tap", "wait 0.1");
+		Assert.Equal("InGame", GameplayJobsTests.Screen("state"));
+		Assert.Contains("[analytics] missionStarted {isTutorial=False, missionID=2,", output);
+		GameplayJobsTests.AssertNoException(output);
+	}
+
+	// Three early deaths at the best level offer the skip; with too few coins the store opens, and once a video pays 25 coins closing the store skips (coins spent, level advanced).
+	[Fact]
+	public void SkippingALevelGoesThroughTheStoreWhenShortOfCoins()
+	{
+		string output = GameplayJobsTests.StartAt(1);
+		for (int death = 0; death < 3; death++)
+		{
+			output += GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
+			output += death < 2 ? Run("back", "wait 0.1") : "";
+		}
+		Assert.Equal("SkipLevel", GameplayJobsTests.Screen("popups"));
+		output += Run("click SkipLevelPopup.OnSkipLevelButtonClicked");
+		Assert.Equal("SkipLevel > Store", GameplayJobsTests.Screen("popups"));
+		Assert.Equal(1, ProfileState.CurrentLevel);
+		output += Run("click StorePopup.OnRvButtonClicked", "wait 0.1", "click StorePopup.OnCloseButtonClicked", "wait 0.1");
+		Assert.Equal("", GameplayJobsTests.Screen("popups"));
+		Assert.Equal(5, CoinManager.Instance.TotalCoins);
+		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
+		Assert.Equal(2, PlayerPrefs.GetInt("bestLevel"));
+		Assert.Contains("missionCompletedType=skip", output);
+		GameplayJobsTests.AssertNoException(output);
+	}
+
+	// Finishing level 7 unlocks the Harmless Spree mission; its 4 levels won in a row make the chest claimable, and opening it gives the Astronaut skin.
+	[Fact]
+	public void MissionUnlocksIsRunAndItsChestClaimed()
+	{
+		string output = GameplayJobsTests.StartAt(6) + GameplayJobsTests.Play() + GameplayJobsTests.Win();
+		Assert.Equal("MissionProgress", GameplayJobsTests.Screen("popups"));
+		Assert.Equal(MissionId.HarmlessSpree, MissionState.Instance.ActiveMissionId);
+		Assert.Equal(MissionStatus.Unlocked, MissionState.Instance.GetMissionStatus(MissionId.HarmlessSpree));
+		for (int step = 0; step < 4; step++)
+		{
+			// Mission rows name levels beyond 16: the runner is alone and wins by running.
+			output += Run("click MissionProgressPopup.OnRunButtonClicked", "wait 10");
+			Assert.Equal("Title", GameplayJobsTests.Screen("state"));
+			Assert.Equal("MissionProgress", GameplayJobsTests.Screen("popups"));
+		}
+		Assert.Equal(4, PlayerPrefs.GetInt("harmlessSpreeProgress"));
+		Assert.Equal(MissionStatus.PriceAwarded, MissionState.Instance.GetMissionStatus(MissionId.HarmlessSpree));
+		Assert.False(MissionState.Instance.HasActiveMission());
+		output += Run("click MissionProgressPopup.OnOpenChestButtonClicked", "wait 1");
+		Assert.True(SkinState.IsSkinUnlocked(Skin.Astronaut));
+		Assert.Equal(7, ProfileState.CurrentLevel);
+		GameplayJobsTests.AssertNoException(output);
+	}
+
+	// The statistics button on the failure screen opens the level's figures (level 2: 91% passed, 2.1 attempts).
+	[Fact]
+	public void StatisticsButtonShowsTheLevelFigures()
+	{
+		string output = GameplayJobsTests.StartAt(1) + GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
+		output += Run("click PostGameRunScreen.OnStatisticsButtonClicked");
+		Assert.Equal("Statistics", GameplayJobsTests.Screen("popups"));
+		string screen = Run("screen");
+		Assert.Contains("91%</color> OF THE PLAYERS PASSED", screen);
+		Assert.Contains("<color=#FF669CFF>2.1</color> ATTEMPTS", screen);
+		output += Run("click StatisticsPopup.OnCloseButtonClicked");
+		Assert.Equal("", GameplayJobsTests.Screen("popups"));
+		GameplayJobsTests.AssertNoException(output);
+	}
+
+	// Statistics gathered in play (deaths, per level) and the day streak are kept by a restart with the same prefs, and later play adds to them.
+	[Fact]
+	public void StatisticsAndDayStreakSurviveARestart()
+	{
+		string prefs = TestScene.NewPrefsFile();
+		string output = GameplayJobsTests.StartAt(1, 5, prefs) + GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
+		Assert.Equal(1, Statistics.Instance.TotalDeathCount);
+
+		output += TestScene.Start(true, prefs);
+		Assert.Equal(1, Statistics.Instance.TotalDeathCount);
+		Assert.Equal(1, Statistics.Instance.DaysPlayedInARow);
+		output += GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
+		Assert.Equal(2, Statistics.Instance.TotalDeathCount);
+		Assert.Contains("\"deathsByLevel\":[0,2]", PlayerPrefs.GetString("statistics"));
+		Assert.Contains("\"daysPlayedInARow\":1,", PlayerPrefs.GetString("statistics"));
+		GameplayJobsTests.AssertNoException(output);
+	}
+}

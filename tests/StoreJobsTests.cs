@@ -1,0 +1,119 @@
+using System.Reflection;
+using TabTale.Plugins.PSDK;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StoreJobsTests
+{
+	private static void AssertNoException(string output)
+	{
+		Assert.DoesNotContain("Exception:", output);
+	}
+
+	private static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	private static string Prefs(int level)
+	{
+		string prefs = TestScene.NewPrefsFile();
+		PlayerPrefs.FilePath = prefs;
+		PlayerPrefs.SetInt("currentLevel", level);
+		PlayerPrefs.SetInt("bestLevel", level);
+		return prefs;
+	}
+
+	// The coins button on the title opens the store, logged as entered from the main screen.
+	[Fact]
+	public void CoinsIndicatorOpensTheStore()
+	{
+		TestScene.Start();
+		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "screen");
+		Assert.Contains("popups: Store", output);
+		Assert.Contains("[analytics] shopEntered {shopName=Store, missionID=1, shopEntryType=mainScreen", output);
+		AssertNoException(output);
+	}
+
+	// A coin pack bought with billing unpaid adds nothing; a paid purchase is credited (+400) and saved.
+	[Fact]
+	public void CoinPackIsCreditedOnlyWhenPaid()
+	{
+		TestScene.Start();
+		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnHundredCoinsClicked", "wait 0.2");
+		Assert.Contains("[psdk] billing purchase hundredcoins -> failed", output);
+		Assert.Equal(5, CoinManager.Instance.TotalCoins);
+
+		PsdkBilling.CompletePurchaseForTest("fourhundredcoins");
+		Assert.Equal(405, CoinManager.Instance.TotalCoins);
+		Assert.Equal(405, PlayerPrefs.GetInt("totalCoins"));
+		AssertNoException(output);
+	}
+
+	// No-ads bought unpaid leaves ads on and the button live; once paid, the store's and the title panel's no-ads buttons are disabled.
+	[Fact]
+	public void NoAdsDisablesItsButtonsOnlyWhenPaid()
+	{
+		TestScene.Start();
+		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnNoAdsClicked", "wait 0.2");
+		Button storeButton = Field<Button>(SceneBuilder.Get<StorePopup>(), "mNoAdsButton");
+		Assert.False(IapService.Instance.AreAdsDisabled());
+		Assert.True(storeButton.interactable);
+
+		PsdkBilling.CompletePurchaseForTest("noads");
+		Assert.True(IapService.Instance.AreAdsDisabled());
+		Assert.False(storeButton.interactable);
+		Assert.False(Field<Button>(SceneBuilder.Get<ButtonPanel>(), "mNoAdsButton").interactable);
+		AssertNoException(output);
+	}
+
+	// Winning level 10 activates the starter-pack offer and the success screen shows it; buying it unpaid adds nothing and the offer stays; paid, it gives 500 coins and ends.
+	[Fact]
+	public void StarterPackOfferedAtLevelTenAndCreditedOnlyWhenPaid()
+	{
+		TestScene.Start(true, Prefs(9));
+		string output = TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 12", "screen");
+		Assert.Contains("state: LevelSuccessful", output);
+		Assert.Contains("popups: StarterPack", output);
+		Assert.Equal("Active", PlayerPrefs.GetString("starterPackState"));
+
+		output += TestScene.Run("click StarterPackPopup.OnBuyButtonClicked", "wait 0.2");
+		Assert.Contains("[psdk] billing purchase starterpack -> failed", output);
+		Assert.Equal(5, CoinManager.Instance.TotalCoins);
+		Assert.Equal("Active", PlayerPrefs.GetString("starterPackState"));
+
+		PsdkBilling.CompletePurchaseForTest("starterpack");
+		Assert.Equal(505, CoinManager.Instance.TotalCoins);
+		Assert.Equal("Expired", PlayerPrefs.GetString("starterPackState"));
+		AssertNoException(output);
+	}
+
+	// Restore from the menu reports failure: the restore-successful popup does not open (and the button itself is hidden off iOS).
+	[Fact]
+	public void FailedRestoreOpensNoPopup()
+	{
+		TestScene.Start();
+		string output = TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked", "click MenuPopup.OnRestorePurchasesClicked", "wait 0.2", "screen");
+		Assert.Contains("[psdk] billing restore -> failed", output);
+		Assert.Contains("popups: Menu\n", output);
+		Assert.False(Field<Button>(SceneBuilder.Get<MenuPopup>(), "mRestorePurchasesButton").gameObject.activeSelf);
+		AssertNoException(output);
+	}
+
+	// Offline, a store purchase and a rate-us click open the no-internet popup instead: no purchase starts, no rating is marked.
+	[Fact]
+	public void OfflinePurchaseAndRateUsOpenNoInternet()
+	{
+		TestScene.Start(online: false);
+		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnHundredCoinsClicked", "screen");
+		Assert.Contains("popups: Store > NoInternet", output);
+		Assert.DoesNotContain("billing purchase", output);
+
+		output += TestScene.Run("click NoInternetPopup.OnCloseButtonClicked", "click StorePopup.OnCloseButtonClicked", "click ButtonPanel.OnRateUsButtonClicked", "screen");
+		Assert.Contains("popups: NoInternet", output);
+		Assert.DoesNotContain("rateUs show", output);
+		Assert.Equal(0, PlayerPrefs.GetInt("wasRateGiven"));
+		AssertNoException(output);
+	}
+}
