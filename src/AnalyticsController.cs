@@ -240,7 +240,7 @@ public class AnalyticsController : MonoBehaviour
         {
             { "isTutorial", false },
             { "missionID", (levelIndex + 1).ToString() },
-            { "missionName", LevelData.Instance.GetNarrativeForLevelIndex(ProfileState.CurrentLevel) },
+            { "missionName", LevelData.Instance.GetNarrativeForLevelIndex(levelIndex) },
             { "missionStartedType", GetCurrentLevelModeString() },
             { "userScore", GetUserScore() },
             { "userLevel", mUserLevelOfLastRun },

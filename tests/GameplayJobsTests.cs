@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,11 +49,6 @@ public class GameplayJobsTests
 		return line.Substring(field.Length + 1).Trim();
 	}
 
-	internal static void AssertNoException(string output)
-	{
-		Assert.DoesNotContain("Exception:", output);
-	}
-
 	private static float Fill()
 	{
 		return TestScene.Scene.GetObject<LevelProgress>().TotalFillPercentage;
@@ -93,7 +87,7 @@ public class GameplayJobsTests
 		Assert.Contains("[psdk] location show preLevel", output);
 		Assert.Contains("[analytics] missionStarted {isTutorial=False, missionID=1,", output);
 		Assert.Equal(1, TestScene.Scene.GetComponent<PlayerComponent>().GetComponentCount().Id);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// A touch lifts the grounded runner well off the rim; it lands again shortly after.
@@ -107,7 +101,7 @@ public class GameplayJobsTests
 		Assert.True(height > 0.1f);
 		output += TestScene.Run("wait 0.6");
 		Assert.True(PlayerGrounded(out height));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Filling the circle wins: LevelSuccessful, current and best level advanced and saved, missionCompleted at 100%.
@@ -120,7 +114,7 @@ public class GameplayJobsTests
 		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
 		Assert.Equal(2, PlayerPrefs.GetInt("bestLevel"));
 		Assert.Contains("[analytics] missionCompleted {isTutorial=False, missionID=2, missionName=MIND THE SPIKES, missionStartedType=new, userScore=100,", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Touching a triangle without a jump kills the runner below the revive threshold: no revive offer, LevelFailed, missionFailed.
@@ -133,7 +127,7 @@ public class GameplayJobsTests
 		Assert.Contains("userScore=24,", output);
 		Assert.Contains("reviveOffered=notOffered, terminationReason=triangle_1", output);
 		Assert.Equal(1, ProfileState.CurrentLevel);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Dying past the threshold offers a revive; paying 10 coins continues the run.
@@ -147,7 +141,7 @@ public class GameplayJobsTests
 		Assert.Equal(90, CoinManager.Instance.TotalCoins);
 		Assert.Equal(90, PlayerPrefs.GetInt("totalCoins"));
 		output += AssertRunContinues();
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// A watched rewarded video (ReviveResult.RvRevive) revives the runner for free.
@@ -160,7 +154,7 @@ public class GameplayJobsTests
 		Assert.Equal(1, PlayerPrefs.GetInt("userRvCount"));
 		output += AssertRunContinues();
 		Assert.Equal(5, CoinManager.Instance.TotalCoins);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Closing the revive offer ends the run: LevelFailed, no coins spent.
@@ -173,7 +167,7 @@ public class GameplayJobsTests
 		Assert.Equal("", Screen("popups"));
 		Assert.Equal(100, CoinManager.Instance.TotalCoins);
 		Assert.Contains("[psdk] location show fail", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// The post-game button plays the next level after a win and the same level again after a loss.
@@ -189,7 +183,7 @@ public class GameplayJobsTests
 		output += TestScene.Run("click PostGameRunScreen.OnStartLevelClicked", "wait 0.5");
 		Assert.Equal("InGame", Screen("state"));
 		Assert.Contains("missionID=3, missionName=BLOCK IN THE WAY, missionStartedType=retry,", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Back during a run abandons it: missionAbandoned, back on the title with the level unchanged.
@@ -201,7 +195,7 @@ public class GameplayJobsTests
 		Assert.Contains("[analytics] missionAbandoned {isTutorial=False, missionID=2,", output);
 		Assert.Contains("abandonType=backToMainMenu", output);
 		Assert.Equal(1, ProfileState.CurrentLevel);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Winning level 16 shows "New Levels Coming Soon!"; a tap then marks the game finished (best level 16) and returns to the title.
@@ -215,6 +209,6 @@ public class GameplayJobsTests
 		output += TestScene.Run("tap", "wait 1");
 		Assert.Equal(16, PlayerPrefs.GetInt("bestLevel"));
 		Assert.Equal("Title", Screen("state"));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 }

@@ -1,21 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class MenuJobsTests
 {
-	private static void AssertNoException(string output)
-	{
-		Assert.DoesNotContain("Exception:", output);
-	}
-
-	private static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-	}
-
 	/// <summary>Starts on the title and opens the menu from the HUD.</summary>
 	private static string OpenMenu()
 	{
@@ -30,10 +19,10 @@ public class MenuJobsTests
 		Assert.Equal(0, PlayerPrefs.GetInt("sound", 1));
 		Assert.Equal(0, PlayerPrefs.GetInt("music", 1));
 		Assert.Equal(0, PlayerPrefs.GetInt("vibration", 1));
-		Assert.Equal(0f, Field<AudioSource>(AudioPlayer.Instance, "mSoundSource").volume);
-		Assert.Equal(0f, Field<AudioSource>(AudioPlayer.Instance, "mMusicSource").volume);
-		Assert.False(Field<Toggle>(SceneBuilder.Get<MenuPopup>(), "mVibrationToggle").isOn);
-		AssertNoException(output);
+		Assert.Equal(0f, TestScene.Field<AudioSource>(AudioPlayer.Instance, "mSoundSource").volume);
+		Assert.Equal(0f, TestScene.Field<AudioSource>(AudioPlayer.Instance, "mMusicSource").volume);
+		Assert.False(TestScene.Field<Toggle>(SceneBuilder.Get<MenuPopup>(), "mVibrationToggle").isOn);
+		TestScene.AssertNoException(output);
 	}
 
 	// Credits opens the credits popup over the menu, listing its name/role rows; close returns to the menu.
@@ -46,7 +35,7 @@ public class MenuJobsTests
 		Assert.Contains("RightText: CEO", output);
 		output += TestScene.Run("click CreditsPopup.OnCloseButtonClicked", "screen");
 		Assert.Contains("popups: Menu\n", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// The menu shows the privacy-settings button (the consent service asks for no policy links); it opens the consent settings.
@@ -55,11 +44,11 @@ public class MenuJobsTests
 	{
 		string output = OpenMenu();
 		MenuPopup menu = SceneBuilder.Get<MenuPopup>();
-		Assert.True(Field<GameObject>(menu, "mPrivacySettingsButton").activeSelf);
-		Assert.False(Field<GameObject>(menu, "mPrivacyPolicyButton").activeSelf);
+		Assert.True(TestScene.Field<GameObject>(menu, "mPrivacySettingsButton").activeSelf);
+		Assert.False(TestScene.Field<GameObject>(menu, "mPrivacyPolicyButton").activeSelf);
 		output += TestScene.Run("click MenuPopup.OnPrivacySettingsButtonClicked");
 		Assert.Contains("[psdk] consent showPrivacySettings", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Sign-in authenticates and swaps the login button for the logout one; sign-out swaps them back.
@@ -68,7 +57,7 @@ public class MenuJobsTests
 	{
 		string output = OpenMenu();
 		MenuPopup menu = SceneBuilder.Get<MenuPopup>();
-		GameObject login = Field<Button>(menu, "mGpgsLoginButton").gameObject, logout = Field<Button>(menu, "mGpgsLogoutButton").gameObject;
+		GameObject login = TestScene.Field<Button>(menu, "mGpgsLoginButton").gameObject, logout = TestScene.Field<Button>(menu, "mGpgsLogoutButton").gameObject;
 		Assert.True(login.activeSelf && !logout.activeSelf);
 
 		output += TestScene.Run("click MenuPopup.OnGpgsLoginButtonClicked", "wait 0.1");
@@ -80,7 +69,7 @@ public class MenuJobsTests
 		Assert.Contains("[psdk] social signOut", output);
 		Assert.False(GpgsLoginService.Instance.IsLoggedIn());
 		Assert.True(login.activeSelf && !logout.activeSelf);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Achievements from the menu are shown by the SDK, no popup opened.
@@ -90,7 +79,7 @@ public class MenuJobsTests
 		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnAchievementsClicked", "screen");
 		Assert.Contains("[psdk] achievements show", output);
 		Assert.Contains("popups: Menu\n", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Rate-us from the menu shows the store rating and marks the rating given, so the auto prompt is not offered again.
@@ -100,7 +89,7 @@ public class MenuJobsTests
 		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnRateUsClicked");
 		Assert.Contains("[psdk] rateUs show False", output);
 		Assert.Equal(1, PlayerPrefs.GetInt("wasRateGiven"));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// The tutorial button opens the tutorial pages; each page's demo runner moves around its circle.
@@ -110,11 +99,11 @@ public class MenuJobsTests
 		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnTutorialButtonClicked", "screen");
 		Assert.Contains("popups: Menu > Tutorial", output);
 		Transform[] runners = SceneBuilder.FindAll(typeof(TutorialController))
-			.Select(c => Field<Transform>(c.GetComponent<Factory>(), "mParentNode")).Select(n => Enumerable.Range(0, n.childCount).Select(n.GetChild).First(t => t.name.StartsWith("Player"))).ToArray();
+			.Select(c => TestScene.Field<Transform>(c.GetComponent<Factory>(), "mParentNode")).Select(n => Enumerable.Range(0, n.childCount).Select(n.GetChild).First(t => t.name.StartsWith("Player"))).ToArray();
 		Vector3[] before = runners.Select(r => r.position).ToArray();
 		output += TestScene.Run("wait 0.5");
 		Assert.Equal(3, runners.Length);
 		Assert.All(runners, r => Assert.NotEqual(before[System.Array.IndexOf(runners, r)], r.position));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 }

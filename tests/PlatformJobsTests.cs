@@ -4,21 +4,6 @@ using Xunit;
 
 public class PlatformJobsTests
 {
-	private static void AssertNoException(string output)
-	{
-		Assert.DoesNotContain("Exception:", output);
-	}
-
-	/// <summary>Starts with currentLevel = bestLevel = index (1 is level 2, layout P).</summary>
-	private static string StartAt(int index)
-	{
-		string prefs = TestScene.NewPrefsFile();
-		PlayerPrefs.FilePath = prefs;
-		PlayerPrefs.SetInt("currentLevel", index);
-		PlayerPrefs.SetInt("bestLevel", index);
-		return TestScene.Start(true, prefs);
-	}
-
 	/// <summary>The state and popup stacks as `screen` prints them ("state: … | popups: …").</summary>
 	private static string Stacks()
 	{
@@ -53,21 +38,21 @@ public class PlatformJobsTests
 		output += TestScene.Run("back", "click ExitConfirmationPopup.OnYesButtonClicked");
 		Assert.True(Application.QuitRequested);
 
-		output += StartAt(1) + TestScene.Run("wait 1", "tap", "wait 3");
+		output += GameplayJobsTests.StartAt(1) + TestScene.Run("wait 1", "tap", "wait 3");
 		Assert.Equal("state: LevelFailed | popups: ", Stacks());
 		output += TestScene.Run("back", "wait 0.1");
 		Assert.Contains("[psdk] location show backToMainMenu", output);
 		Assert.Equal("state: Title | popups: ", Stacks());
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Winning a regular level reports the level number as the leaderboard score.
 	[Fact]
 	public void LevelWonSetsTheLeaderboardScore()
 	{
-		string output = StartAt(1) + TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 10");
+		string output = GameplayJobsTests.StartAt(1) + TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 10");
 		Assert.Contains("[psdk] leaderboard setPlayerScore YOUR_LEADERBOARD_ID 2", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Level 1's tutorial freezes the run at "TAP TO JUMP" (the runner stands still) until a tap, then the run goes on.
@@ -84,7 +69,7 @@ public class PlatformJobsTests
 		Assert.NotEqual(frozen, Runner().position);
 		Assert.Contains("[analytics] tutorialStep {stepType=mandatory, tutorialName=FTUE, tutorialStepID=1", output);
 		Assert.Contains("state: InGame", TestScene.Run("screen"));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// On the title the demo runner laps the circle, off the ground (radius 0.5) whenever it passes a spike (±45°), and starts a new lap.
@@ -110,20 +95,20 @@ public class PlatformJobsTests
 		// -45°, +45°, then -45° again on the next lap.
 		Assert.Equal(3, spikesPassed);
 		Assert.Contains("state: Title", TestScene.Run("screen"));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// The post-game screen shows the current level's narrative from the level info, and follows a level picked there.
 	[Fact]
 	public void PostGameScreenShowsTheLevelNarrative()
 	{
-		string output = StartAt(1) + TestScene.Run("wait 1", "tap", "wait 3", "screen");
+		string output = GameplayJobsTests.StartAt(1) + TestScene.Run("wait 1", "tap", "wait 3", "screen");
 		Assert.Contains("state: LevelFailed", output);
 		Assert.Contains("mLevelNarrative: " + LevelData.Instance.GetNarrativeForLevelIndex(1), output);
 		Assert.Contains("mLevelNarrative: MIND THE SPIKES", output);
 
 		output += TestScene.Run("click PostGameRunScreen.OnLevelSelectButtonClick", "click LevelSelector.OnLevelButtonClicked 0", "screen");
 		Assert.Contains("mLevelNarrative: LEARN TO JUMP", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 }

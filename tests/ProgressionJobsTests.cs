@@ -27,7 +27,7 @@ public class ProgressionJobsTests
 		output += Run("tap", "wait 0.1");
 		Assert.Equal("InGame", GameplayJobsTests.Screen("state"));
 		Assert.Contains("[analytics] missionStarted {isTutorial=False, missionID=2,", output);
-		GameplayJobsTests.AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Three early deaths at the best level offer the skip; with too few coins the store opens, and once a video pays 25 coins closing the store skips (coins spent, level advanced).
@@ -50,7 +50,7 @@ public class ProgressionJobsTests
 		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
 		Assert.Equal(2, PlayerPrefs.GetInt("bestLevel"));
 		Assert.Contains("missionCompletedType=skip", output);
-		GameplayJobsTests.AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Finishing level 7 unlocks the Harmless Spree mission; its 4 levels won in a row make the chest claimable, and opening it gives the Astronaut skin.
@@ -74,7 +74,7 @@ public class ProgressionJobsTests
 		output += Run("click MissionProgressPopup.OnOpenChestButtonClicked", "wait 1");
 		Assert.True(SkinState.IsSkinUnlocked(Skin.Astronaut));
 		Assert.Equal(7, ProfileState.CurrentLevel);
-		GameplayJobsTests.AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// The statistics button on the failure screen opens the level's figures (level 2: 91% passed, 2.1 attempts).
@@ -89,7 +89,7 @@ public class ProgressionJobsTests
 		Assert.Contains("<color=#FF669CFF>2.1</color> ATTEMPTS", screen);
 		output += Run("click StatisticsPopup.OnCloseButtonClicked");
 		Assert.Equal("", GameplayJobsTests.Screen("popups"));
-		GameplayJobsTests.AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Statistics gathered in play (deaths, per level) and the day streak are kept by a restart with the same prefs, and later play adds to them.
@@ -107,6 +107,6 @@ public class ProgressionJobsTests
 		Assert.Equal(2, Statistics.Instance.TotalDeathCount);
 		Assert.Contains("\"deathsByLevel\":[0,2]", PlayerPrefs.GetString("statistics"));
 		Assert.Contains("\"daysPlayedInARow\":1,", PlayerPrefs.GetString("statistics"));
-		GameplayJobsTests.AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 }

@@ -3,11 +3,6 @@ using Xunit;
 
 public class SkinJobsTests
 {
-	private static void AssertNoException(string output)
-	{
-		Assert.DoesNotContain("Exception:", output);
-	}
-
 	/// <summary>Best level 16 (level 17 reached): PotusStick is unlocked at start-up and pending.</summary>
 	private static string StartWithPotusStick(int currentLevel)
 	{
@@ -30,7 +25,7 @@ public class SkinJobsTests
 		Assert.Equal(Skin.PotusStick, SkinState.CurrentSkin);
 		Assert.Equal("PotusStick", PlayerPrefs.GetString("currentSkin"));
 		Assert.Contains("state: Title\n", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Picking a locked skin opens its info popup (name and required action) and keeps the current skin.
@@ -45,7 +40,7 @@ public class SkinJobsTests
 		Assert.Contains("mRequiredAction: Keep running to unlock Pirate", output);
 		Assert.Equal(current, SkinState.CurrentSkin);
 		Assert.Contains("state: Title > SkinSelection", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// A skin unlocked by its threshold is announced by the SkinUnlocked popup when the next run ends; its Use button equips it.
@@ -61,6 +56,6 @@ public class SkinJobsTests
 		Assert.Equal(Skin.PotusStick, SkinState.CurrentSkin);
 		Assert.False(SkinState.HasUnseenSkins);
 		Assert.Contains("state: LevelFailed", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using TabTale.Plugins.PSDK;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,16 +5,6 @@ using Xunit;
 
 public class StoreJobsTests
 {
-	private static void AssertNoException(string output)
-	{
-		Assert.DoesNotContain("Exception:", output);
-	}
-
-	private static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-	}
-
 	private static string Prefs(int level)
 	{
 		string prefs = TestScene.NewPrefsFile();
@@ -33,7 +22,7 @@ public class StoreJobsTests
 		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "screen");
 		Assert.Contains("popups: Store", output);
 		Assert.Contains("[analytics] shopEntered {shopName=Store, missionID=1, shopEntryType=mainScreen", output);
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// A coin pack bought with billing unpaid adds nothing; a paid purchase is credited (+400) and saved.
@@ -48,7 +37,7 @@ public class StoreJobsTests
 		PsdkBilling.CompletePurchaseForTest("fourhundredcoins");
 		Assert.Equal(405, CoinManager.Instance.TotalCoins);
 		Assert.Equal(405, PlayerPrefs.GetInt("totalCoins"));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// No-ads bought unpaid leaves ads on and the button live; once paid, the store's and the title panel's no-ads buttons are disabled.
@@ -57,15 +46,15 @@ public class StoreJobsTests
 	{
 		TestScene.Start();
 		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnNoAdsClicked", "wait 0.2");
-		Button storeButton = Field<Button>(SceneBuilder.Get<StorePopup>(), "mNoAdsButton");
+		Button storeButton = TestScene.Field<Button>(SceneBuilder.Get<StorePopup>(), "mNoAdsButton");
 		Assert.False(IapService.Instance.AreAdsDisabled());
 		Assert.True(storeButton.interactable);
 
 		PsdkBilling.CompletePurchaseForTest("noads");
 		Assert.True(IapService.Instance.AreAdsDisabled());
 		Assert.False(storeButton.interactable);
-		Assert.False(Field<Button>(SceneBuilder.Get<ButtonPanel>(), "mNoAdsButton").interactable);
-		AssertNoException(output);
+		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<ButtonPanel>(), "mNoAdsButton").interactable);
+		TestScene.AssertNoException(output);
 	}
 
 	// Winning level 10 activates the starter-pack offer and the success screen shows it; buying it unpaid adds nothing and the offer stays; paid, it gives 500 coins and ends.
@@ -86,7 +75,7 @@ public class StoreJobsTests
 		PsdkBilling.CompletePurchaseForTest("starterpack");
 		Assert.Equal(505, CoinManager.Instance.TotalCoins);
 		Assert.Equal("Expired", PlayerPrefs.GetString("starterPackState"));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 
 	// Restore from the menu reports failure: the restore-successful popup does not open (and the button itself is hidden off iOS).
@@ -97,8 +86,8 @@ public class StoreJobsTests
 		string output = TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked", "click MenuPopup.OnRestorePurchasesClicked", "wait 0.2", "screen");
 		Assert.Contains("[psdk] billing restore -> failed", output);
 		Assert.Contains("popups: Menu\n", output);
-		Assert.False(Field<Button>(SceneBuilder.Get<MenuPopup>(), "mRestorePurchasesButton").gameObject.activeSelf);
-		AssertNoException(output);
+		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<MenuPopup>(), "mRestorePurchasesButton").gameObject.activeSelf);
+		TestScene.AssertNoException(output);
 	}
 
 	// Offline, a store purchase and a rate-us click open the no-internet popup instead: no purchase starts, no rating is marked.
@@ -114,6 +103,6 @@ public class StoreJobsTests
 		Assert.Contains("popups: NoInternet", output);
 		Assert.DoesNotContain("rateUs show", output);
 		Assert.Equal(0, PlayerPrefs.GetInt("wasRateGiven"));
-		AssertNoException(output);
+		TestScene.AssertNoException(output);
 	}
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Starts the game's scene the way the host does, with a fresh PlayerPrefs file, and drives it with
@@ -51,6 +52,17 @@ public static class TestScene
 	public static Scene Scene
 	{
 		get { return (Scene)typeof(AppInit).GetField("mScene", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SceneBuilder.Get<AppInit>()); }
+	}
+
+	public static void AssertNoException(string output)
+	{
+		Assert.DoesNotContain("Exception:", output);
+	}
+
+	/// <summary>A private instance field of the game's object.</summary>
+	public static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
 	public static string NewPrefsFile()
