@@ -46,7 +46,6 @@ public static class SceneBuilder
 	private static Transform smWorldView;
 	private static RectTransform smMiddleArea;
 	private static GameObject smPrefabs;
-	private static bool smBuilt;
 
 	/// <summary>The world root: players and obstacles are made under it.</summary>
 	public static Transform World { get { return smWorld; } }
@@ -66,11 +65,6 @@ public static class SceneBuilder
 
 	public static void Build()
 	{
-		if (smBuilt)
-		{
-			ClearStaticEvents();
-		}
-		smBuilt = true;
 		smScene.Clear();
 		smRoots.Clear();
 		smAssets.Clear();
@@ -422,20 +416,5 @@ public static class SceneBuilder
 	private static bool IsSingleton(Type type)
 	{
 		return type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Any(f => f.FieldType == type);
-	}
-
-	/// <summary>A second scene in one process (tests): the first scene's static event subscribers are dropped.</summary>
-	private static void ClearStaticEvents()
-	{
-		foreach (Type type in GAME.GetTypes().Where(t => IsGameType(t) && !t.ContainsGenericParameters))
-		{
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.IsLiteral)
-				{
-					field.SetValue(null, null);
-				}
-			}
-		}
 	}
 }
