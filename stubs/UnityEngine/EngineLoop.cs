@@ -12,7 +12,26 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> smCoroutines = new List<Coroutine>();
 
 		internal static void Register(GameObject go) { smObjects.Add(go); }
-		internal static GameObject[] AllObjects() { return smObjects.ToArray(); }
+
+		/// <summary>The components of type T on objects active in the hierarchy, in creation order.</summary>
+		internal static List<T> ActiveComponents<T>()
+		{
+			var found = new List<T>();
+			foreach (GameObject go in smObjects.ToArray())
+			{
+				if (go.activeInHierarchy)
+				{
+					foreach (Component c in go.mComponents)
+					{
+						if (c is T t)
+						{
+							found.Add(t);
+						}
+					}
+				}
+			}
+			return found;
+		}
 
 		internal static void DeferDestroy(Object obj)
 		{
@@ -26,20 +45,7 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.NextFrame();
-			var behaviours = new List<MonoBehaviour>();
-			foreach (GameObject go in smObjects.ToArray())
-			{
-				if (go.activeInHierarchy)
-				{
-					foreach (Component c in go.mComponents)
-					{
-						if (c is MonoBehaviour mb)
-						{
-							behaviours.Add(mb);
-						}
-					}
-				}
-			}
+			List<MonoBehaviour> behaviours = ActiveComponents<MonoBehaviour>();
 			foreach (MonoBehaviour mb in behaviours)
 			{
 				if (!mb.mStarted && mb.mAwoken && mb.isActiveAndEnabled && !mb.mDestroyed)

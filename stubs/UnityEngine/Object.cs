@@ -66,26 +66,7 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			var found = new List<Object>();
-			foreach (GameObject go in EngineLoop.AllObjects())
-			{
-				if (!go.activeInHierarchy)
-				{
-					continue;
-				}
-				if (type.IsInstanceOfType(go))
-				{
-					found.Add(go);
-				}
-				foreach (Component c in go.mComponents)
-				{
-					if (type.IsInstanceOfType(c))
-					{
-						found.Add(c);
-					}
-				}
-			}
-			return found.ToArray();
+			return EngineLoop.ActiveComponents<Component>().FindAll(type.IsInstanceOfType).ToArray();
 		}
 
 		// ----- cloning -----

@@ -70,22 +70,8 @@ namespace UnityEngine
 		/// <summary>Tests every pair of active, enabled colliders (one at least a trigger) and sends enter/exit on changes.</summary>
 		internal static void RunTriggerPass()
 		{
-			var colliders = new List<Collider2D>();
-			var shapes = new List<Shape>();
-			foreach (GameObject go in EngineLoop.AllObjects())
-			{
-				if (go.activeInHierarchy)
-				{
-					foreach (Component c in go.mComponents)
-					{
-						if (c is Collider2D collider && collider.enabled)
-						{
-							colliders.Add(collider);
-							shapes.Add(collider.WorldShape());
-						}
-					}
-				}
-			}
+			List<Collider2D> colliders = EngineLoop.ActiveComponents<Collider2D>().FindAll(c => c.enabled);
+			List<Shape> shapes = colliders.ConvertAll(c => c.WorldShape());
 			var contacts = new Dictionary<(int, int), (Collider2D, Collider2D)>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
