@@ -7,24 +7,19 @@ using Xunit;
 /// </summary>
 public class ProgressionJobsTests
 {
-	private static string Run(params string[] commands)
-	{
-		return TestScene.Run(commands);
-	}
-
 	// The level map opens from the title; a locked level is refused, an unlocked one becomes current and is played on the next tap.
 	[Fact]
 	public void LevelSelectionStartsAnUnlockedLevel()
 	{
-		string output = GameplayJobsTests.StartAt(3) + Run("wait 1", "click TitleScreen.OnLevelSelectButtonClick");
+		string output = GameplayJobsTests.StartAt(3) + TestScene.Run("wait 1", "click TitleScreen.OnLevelSelectButtonClick");
 		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
-		output += Run("click LevelSelector.OnLevelButtonClicked 4");
+		output += TestScene.Run("click LevelSelector.OnLevelButtonClicked 4");
 		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
 		Assert.Equal(3, ProfileState.CurrentLevel);
-		output += Run("click LevelSelector.OnLevelButtonClicked 1");
+		output += TestScene.Run("click LevelSelector.OnLevelButtonClicked 1");
 		Assert.Equal("Title", GameplayJobsTests.Screen("state"));
 		Assert.Equal(1, PlayerPrefs.GetInt("currentLevel"));
-		output += Run("tap", "wait 0.1");
+		output += TestScene.Run("tap", "wait 0.1");
 		Assert.Equal("InGame", GameplayJobsTests.Screen("state"));
 		Assert.Contains("[analytics] missionStarted {isTutorial=False, missionID=2,", output);
 		TestScene.AssertNoException(output);
@@ -38,13 +33,13 @@ public class ProgressionJobsTests
 		for (int death = 0; death < 3; death++)
 		{
 			output += GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
-			output += death < 2 ? Run("back", "wait 0.1") : "";
+			output += death < 2 ? TestScene.Run("back", "wait 0.1") : "";
 		}
 		Assert.Equal("SkipLevel", GameplayJobsTests.Screen("popups"));
-		output += Run("click SkipLevelPopup.OnSkipLevelButtonClicked");
+		output += TestScene.Run("click SkipLevelPopup.OnSkipLevelButtonClicked");
 		Assert.Equal("SkipLevel > Store", GameplayJobsTests.Screen("popups"));
 		Assert.Equal(1, ProfileState.CurrentLevel);
-		output += Run("click StorePopup.OnRvButtonClicked", "wait 0.1", "click StorePopup.OnCloseButtonClicked", "wait 0.1");
+		output += TestScene.Run("click StorePopup.OnRvButtonClicked", "wait 0.1", "click StorePopup.OnCloseButtonClicked", "wait 0.1");
 		Assert.Equal("", GameplayJobsTests.Screen("popups"));
 		Assert.Equal(5, CoinManager.Instance.TotalCoins);
 		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
@@ -64,14 +59,14 @@ public class ProgressionJobsTests
 		for (int step = 0; step < 4; step++)
 		{
 			// Mission rows name levels beyond 16: the runner is alone and wins by running.
-			output += Run("click MissionProgressPopup.OnRunButtonClicked", "wait 10");
+			output += TestScene.Run("click MissionProgressPopup.OnRunButtonClicked", "wait 10");
 			Assert.Equal("Title", GameplayJobsTests.Screen("state"));
 			Assert.Equal("MissionProgress", GameplayJobsTests.Screen("popups"));
 		}
 		Assert.Equal(4, PlayerPrefs.GetInt("harmlessSpreeProgress"));
 		Assert.Equal(MissionStatus.PriceAwarded, MissionState.Instance.GetMissionStatus(MissionId.HarmlessSpree));
 		Assert.False(MissionState.Instance.HasActiveMission());
-		output += Run("click MissionProgressPopup.OnOpenChestButtonClicked", "wait 1");
+		output += TestScene.Run("click MissionProgressPopup.OnOpenChestButtonClicked", "wait 1");
 		Assert.True(SkinState.IsSkinUnlocked(Skin.Astronaut));
 		Assert.Equal(7, ProfileState.CurrentLevel);
 		TestScene.AssertNoException(output);
@@ -82,12 +77,12 @@ public class ProgressionJobsTests
 	public void StatisticsButtonShowsTheLevelFigures()
 	{
 		string output = GameplayJobsTests.StartAt(1) + GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
-		output += Run("click PostGameRunScreen.OnStatisticsButtonClicked");
+		output += TestScene.Run("click PostGameRunScreen.OnStatisticsButtonClicked");
 		Assert.Equal("Statistics", GameplayJobsTests.Screen("popups"));
-		string screen = Run("screen");
+		string screen = TestScene.Run("screen");
 		Assert.Contains("91%</color> OF THE PLAYERS PASSED", screen);
 		Assert.Contains("<color=#FF669CFF>2.1</color> ATTEMPTS", screen);
-		output += Run("click StatisticsPopup.OnCloseButtonClicked");
+		output += TestScene.Run("click StatisticsPopup.OnCloseButtonClicked");
 		Assert.Equal("", GameplayJobsTests.Screen("popups"));
 		TestScene.AssertNoException(output);
 	}

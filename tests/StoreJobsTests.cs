@@ -5,15 +5,6 @@ using Xunit;
 
 public class StoreJobsTests
 {
-	private static string Prefs(int level)
-	{
-		string prefs = TestScene.NewPrefsFile();
-		PlayerPrefs.FilePath = prefs;
-		PlayerPrefs.SetInt("currentLevel", level);
-		PlayerPrefs.SetInt("bestLevel", level);
-		return prefs;
-	}
-
 	// The coins button on the title opens the store, logged as entered from the main screen.
 	[Fact]
 	public void CoinsIndicatorOpensTheStore()
@@ -61,8 +52,7 @@ public class StoreJobsTests
 	[Fact]
 	public void StarterPackOfferedAtLevelTenAndCreditedOnlyWhenPaid()
 	{
-		TestScene.Start(true, Prefs(9));
-		string output = TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 12", "screen");
+		string output = GameplayJobsTests.StartAt(9) + TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 12", "screen");
 		Assert.Contains("state: LevelSuccessful", output);
 		Assert.Contains("popups: StarterPack", output);
 		Assert.Equal("Active", PlayerPrefs.GetString("starterPackState"));
