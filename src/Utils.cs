@@ -19,8 +19,8 @@ public static class Utils {
   }
 
   public static string TimeSpanToString(TimeSpan timeSpan) {
-    // Only hours below a day are shown; a span of 25 hours prints as 01:00:00.
-    return string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
+    // The total hours are shown; a span of 25 hours prints as 25:00:00.
+    return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
   }
 
   /// <summary>

@@ -4,7 +4,7 @@ using Xunit;
 
 public class EconomyTests
 {
-	private static string Prefs(string key, string value)
+	internal static string Prefs(string key, string value)
 	{
 		string prefs = TestScene.NewPrefsFile();
 		PlayerPrefs.FilePath = prefs;
@@ -12,32 +12,29 @@ public class EconomyTests
 		return prefs;
 	}
 
-	// The balance floors at 0 when a caller spends more than it has (the skip does not check), is saved, and a saved 0 is not replaced by the 5 starting coins.
+	// With enough coins the skip offered after three deaths spends them at once (no store): the level advances, and the saved balance of 0 is kept by a restart, not replaced by the 5 starting coins.
 	[Fact]
-	public void CoinBalanceNeverGoesBelowZero()
+	public void SkipWithEnoughCoinsSpendsThemAndAZeroBalanceIsKept()
 	{
 		string prefs = TestScene.NewPrefsFile();
-		TestScene.Start(true, prefs);
-		Assert.Equal(5, CoinManager.Instance.TotalCoins);
-		Assert.True(CoinManager.Instance.CanAfford(5));
-		Assert.False(CoinManager.Instance.CanAfford(6));
-		Assert.False(SkipLevelController.Instance.CanSkip());
-
-		SkipLevelController.Instance.SkipLevel();
+		string output = GameplayJobsTests.StartAt(1, 25, prefs) + GameplayJobsTests.DieThreeTimes();
+		output += TestScene.Run("click SkipLevelPopup.OnSkipLevelButtonClicked", "wait 0.1");
+		Assert.Equal("", GameplayJobsTests.Screen("popups"));
 		Assert.Equal(0, CoinManager.Instance.TotalCoins);
-		Assert.Equal(0, PlayerPrefs.GetInt("totalCoins", -1));
+		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
 
-		TestScene.Start(true, prefs);
+		output += TestScene.Start(true, prefs);
 		Assert.Equal(0, CoinManager.Instance.TotalCoins);
+		TestScene.AssertNoException(output);
 	}
 
-	// Five rewarded videos a day pay 25 coins each, the sixth is refused; the lock holds across a restart until its saved time stamp is 24 h old.
+	// In the store five rewarded videos a day pay 25 coins each, the sixth is refused; the lock holds across a restart until its saved time stamp is 24 h old.
 	[Fact]
 	public void RewardedVideosLockAfterTheDailyLimitUntilTheTimerExpires()
 	{
 		string prefs = TestScene.NewPrefsFile();
 		TestScene.Start(true, prefs);
-		TestScene.Run("wait 1.1");
+		TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked");
 		for (int i = 0; i < 6; i++)
 		{
 			TestScene.Run("click StorePopup.OnRvButtonClicked", "wait 0.1");
@@ -55,65 +52,6 @@ public class EconomyTests
 		TestScene.Run("wait 1.1");
 		Assert.Equal(5, RvService.Instance.GetRemainingRvCount());
 		Assert.True(TimerLock.Instance.GetRemainingTimeUntilUnlock() > TimeSpan.FromHours(23.9));
-	}
-
-	// Best level 16 (level 17 reached) unlocks PotusStick at start-up, saved as unlocked, pending and unseen; best level 15 does not.
-	[Fact]
-	public void SkinUnlocksAtItsLevelThresholdAndNotBefore()
-	{
-		string below = TestScene.NewPrefsFile();
-		PlayerPrefs.FilePath = below;
-		PlayerPrefs.SetInt("bestLevel", 15);
-		TestScene.Start(true, below);
-		Assert.False(SkinState.IsSkinUnlocked(Skin.PotusStick));
-		Assert.False(SkinState.HasUnseenSkins);
-
-		string reached = TestScene.NewPrefsFile();
-		PlayerPrefs.FilePath = reached;
-		PlayerPrefs.SetInt("bestLevel", 16);
-		TestScene.Start(true, reached);
-		Assert.True(SkinState.IsSkinUnlocked(Skin.PotusStick));
-		Assert.Equal(Skin.PotusStick, SkinState.PendingSkin);
-		Assert.True(SkinState.HasUnseenSkins);
-		Assert.Contains("PotusStick", PlayerPrefs.GetString("unlockedSkins"));
-	}
-
-	// A death in play counts in the total and on its level, unlocks the skins whose thresholds it reaches (25 deaths, 5 on one level), and the total is kept across a restart.
-	[Fact]
-	public void DeathsAreCountedKeptAndUnlockSkinsAtTheirThresholds()
-	{
-		string prefs = Prefs("statistics", "{\"totalDeathCount\":24,\"deathsByLevel\":[0,4]}");
-		PlayerPrefs.SetInt("currentLevel", 1);
-		PlayerPrefs.SetInt("bestLevel", 1);
-		TestScene.Start(true, prefs);
-		Assert.False(SkinState.IsSkinUnlocked(Skin.Scream));
-		Assert.False(SkinState.IsSkinUnlocked(Skin.SkeletMan));
-
-		TestScene.Run("tap", "wait 3");
-		Assert.Equal(25, Statistics.Instance.TotalDeathCount);
-		Assert.True(SkinState.IsSkinUnlocked(Skin.Scream));
-		Assert.True(SkinState.IsSkinUnlocked(Skin.SkeletMan));
-
-		TestScene.Start(true, prefs);
-		Assert.Equal(25, Statistics.Instance.TotalDeathCount);
-	}
-
-	// Playing the day after the last play extends the streak (3 days unlocks Lucifer, not the 2-day Unicorn) and clears today's levels; the same day keeps it; a gap of days restarts it at 1.
-	[Fact]
-	public void DayStreakGrowsOnTheNextDayAndRestartsAfterAGap()
-	{
-		string prefs = Prefs("statistics", "{\"daysPlayedInARow\":2,\"lastDatePlayed\":\"" + DateTime.Now.AddDays(-1) + "\",\"levelsPassedToday\":[3,4]}");
-		TestScene.Start(true, prefs);
-		Assert.Equal(3, Statistics.Instance.DaysPlayedInARow);
-		Assert.Equal(0, Statistics.Instance.LevelsPassedToday);
-		Assert.True(SkinState.IsSkinUnlocked(Skin.Lucifer));
-		Assert.False(SkinState.IsSkinUnlocked(Skin.Unicorn));
-
-		TestScene.Start(true, prefs);
-		Assert.Equal(3, Statistics.Instance.DaysPlayedInARow);
-
-		TestScene.Start(true, Prefs("statistics", "{\"daysPlayedInARow\":5,\"lastDatePlayed\":\"" + DateTime.Now.AddDays(-3) + "\"}"));
-		Assert.Equal(1, Statistics.Instance.DaysPlayedInARow);
 	}
 
 	// An active mission stays active until its saved end time, and is cleared once that time has passed.

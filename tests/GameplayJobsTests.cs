@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// One test per gameplay job, driving the real scene with taps and button clicks. Levels are 0-based
-/// in PlayerPrefs: currentLevel 1 is level 2 (layout P, see the data report's timing scripts).
+/// in PlayerPrefs: currentLevel 1 is level 2 (layout P, whose timings the helpers below follow).
 /// </summary>
 public class GameplayJobsTests
 {
@@ -40,6 +40,18 @@ public class GameplayJobsTests
 	internal static string DieLate()
 	{
 		return TestScene.Run("wait 1.38", "hold 0.3", "wait 5");
+	}
+
+	/// <summary>Layout P: three early deaths at the best level, the first two left with back; the third offers the skip.</summary>
+	internal static string DieThreeTimes()
+	{
+		string output = "";
+		for (int death = 0; death < 3; death++)
+		{
+			output += Play() + DieEarly();
+			output += death < 2 ? TestScene.Run("back", "wait 0.1") : "";
+		}
+		return output;
 	}
 
 	/// <summary>A line of the `screen` output ("state" or "popups"): e.g. "Title > LevelSelection".</summary>
@@ -104,7 +116,7 @@ public class GameplayJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Filling the circle wins: LevelSuccessful, current and best level advanced and saved, missionCompleted at 100%.
+	// Filling the circle wins: LevelSuccessful, current and best level advanced and saved, missionCompleted at 100%, the level number as the leaderboard score.
 	[Fact]
 	public void ClearingALevelAdvancesTheProfile()
 	{
@@ -114,6 +126,7 @@ public class GameplayJobsTests
 		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
 		Assert.Equal(2, PlayerPrefs.GetInt("bestLevel"));
 		Assert.Contains("[analytics] missionCompleted {isTutorial=False, missionID=2, missionName=MIND THE SPIKES, missionStartedType=new, userScore=100,", output);
+		Assert.Contains("[psdk] leaderboard setPlayerScore YOUR_LEADERBOARD_ID 2", output);
 		TestScene.AssertNoException(output);
 	}
 

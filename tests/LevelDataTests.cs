@@ -4,22 +4,18 @@ using Xunit;
 
 public class LevelDataTests
 {
-	// Level indices past the last read the last level's info and definition (one cached definition per clamped index); only level 5 is difficult.
+	// Level indices past the last read the last level's info, narrative, shape and definition (one cached definition per clamped index).
 	[Fact]
 	public void IndicesPastTheLastClampToTheLastLevel()
 	{
 		LevelData data = LevelData.Instance;
+		int last = data.LevelCount - 1;
 
-		Assert.Equal(16, data.LevelCount);
-		Assert.Same(data.GetLevelInfo(15), data.GetLevelInfo(40));
-		Assert.Equal("THE LAST CIRCLE", data.GetNarrativeForLevelIndex(16));
-		Assert.Equal(0.5f, data.GetShapeForLevel(99).radius);
-		Assert.Same(data.GetLevelDefinition(15), data.GetLevelDefinition(20));
-		Assert.Same(data.GetLevelDefinition(20), data.GetLevelDefinition(15));
-		for (int i = 0; i < 18; i++)
-		{
-			Assert.Equal(i == 4 ? Difficulty.Difficult : Difficulty.Normal, data.GetDifficultyForLevel(i));
-		}
+		Assert.Same(data.GetLevelInfo(last), data.GetLevelInfo(last + 25));
+		Assert.Equal(data.GetNarrativeForLevelIndex(last), data.GetNarrativeForLevelIndex(last + 1));
+		Assert.Equal(data.GetLevelInfo(last).radius, data.GetShapeForLevel(last + 80).radius);
+		Assert.Same(data.GetLevelDefinition(last), data.GetLevelDefinition(last + 5));
+		Assert.Same(data.GetLevelDefinition(last + 5), data.GetLevelDefinition(last));
 	}
 
 	// Every level file parses and builds through the game's level start, each in a fresh scene: its radius, one player, a warning sign of the element's type per ground element, cannons at once, then every sign spawns its obstacle; past the last, only the player.

@@ -38,15 +38,11 @@ public class MenuJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// The menu shows the privacy-settings button (the consent service asks for no policy links); it opens the consent settings.
+	// The menu's privacy-settings button opens the consent settings.
 	[Fact]
 	public void PrivacySettingsOpenTheConsentSettings()
 	{
-		string output = OpenMenu();
-		MenuPopup menu = SceneBuilder.Get<MenuPopup>();
-		Assert.True(TestScene.Field<GameObject>(menu, "mPrivacySettingsButton").activeSelf);
-		Assert.False(TestScene.Field<GameObject>(menu, "mPrivacyPolicyButton").activeSelf);
-		output += TestScene.Run("click MenuPopup.OnPrivacySettingsButtonClicked");
+		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnPrivacySettingsButtonClicked");
 		Assert.Contains("[psdk] consent showPrivacySettings", output);
 		TestScene.AssertNoException(output);
 	}

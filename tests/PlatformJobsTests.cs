@@ -46,15 +46,6 @@ public class PlatformJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Winning a regular level reports the level number as the leaderboard score.
-	[Fact]
-	public void LevelWonSetsTheLeaderboardScore()
-	{
-		string output = GameplayJobsTests.StartAt(1) + TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 10");
-		Assert.Contains("[psdk] leaderboard setPlayerScore YOUR_LEADERBOARD_ID 2", output);
-		TestScene.AssertNoException(output);
-	}
-
 	// Level 1's tutorial freezes the run at "TAP TO JUMP" (the runner stands still) until a tap, then the run goes on.
 	[Fact]
 	public void InteractiveTutorialWaitsForTheTap()

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 
@@ -29,12 +30,7 @@ public class ProgressionJobsTests
 	[Fact]
 	public void SkippingALevelGoesThroughTheStoreWhenShortOfCoins()
 	{
-		string output = GameplayJobsTests.StartAt(1);
-		for (int death = 0; death < 3; death++)
-		{
-			output += GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
-			output += death < 2 ? TestScene.Run("back", "wait 0.1") : "";
-		}
+		string output = GameplayJobsTests.StartAt(1) + GameplayJobsTests.DieThreeTimes();
 		Assert.Equal("SkipLevel", GameplayJobsTests.Screen("popups"));
 		output += TestScene.Run("click SkipLevelPopup.OnSkipLevelButtonClicked");
 		Assert.Equal("SkipLevel > Store", GameplayJobsTests.Screen("popups"));
@@ -87,21 +83,31 @@ public class ProgressionJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Statistics gathered in play (deaths, per level) and the day streak are kept by a restart with the same prefs, and later play adds to them.
+	// Deaths in play count in the total and on their level and unlock the skins at their thresholds (25 deaths, 5 on one level); playing the day after the last play extends the streak (3 days unlocks Lucifer, not the 2-day Unicorn) and clears today's levels; a restart the same day keeps all of it; a gap of days restarts the streak at 1.
 	[Fact]
-	public void StatisticsAndDayStreakSurviveARestart()
+	public void StatisticsUnlockSkinsAndSurviveARestart()
 	{
-		string prefs = TestScene.NewPrefsFile();
-		string output = GameplayJobsTests.StartAt(1, 5, prefs) + GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
-		Assert.Equal(1, Statistics.Instance.TotalDeathCount);
+		string prefs = EconomyTests.Prefs("statistics", "{\"totalDeathCount\":24,\"deathsByLevel\":[0,4],\"daysPlayedInARow\":2,\"lastDatePlayed\":\"" + DateTime.Now.AddDays(-1) + "\",\"levelsPassedToday\":[3,4]}");
+		string output = GameplayJobsTests.StartAt(1, 5, prefs);
+		Assert.Equal(3, Statistics.Instance.DaysPlayedInARow);
+		Assert.Equal(0, Statistics.Instance.LevelsPassedToday);
+		Assert.True(SkinState.IsSkinUnlocked(Skin.Lucifer));
+		Assert.False(SkinState.IsSkinUnlocked(Skin.Unicorn));
+		Assert.False(SkinState.IsSkinUnlocked(Skin.Scream));
+		Assert.False(SkinState.IsSkinUnlocked(Skin.SkeletMan));
+
+		output += GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
+		Assert.Equal(25, Statistics.Instance.TotalDeathCount);
+		Assert.True(SkinState.IsSkinUnlocked(Skin.Scream));
+		Assert.True(SkinState.IsSkinUnlocked(Skin.SkeletMan));
 
 		output += TestScene.Start(true, prefs);
-		Assert.Equal(1, Statistics.Instance.TotalDeathCount);
+		Assert.Equal(25, Statistics.Instance.TotalDeathCount);
+		Assert.Equal(3, Statistics.Instance.DaysPlayedInARow);
+		Assert.Contains("\"deathsByLevel\":[0,5]", PlayerPrefs.GetString("statistics"));
+
+		output += TestScene.Start(true, EconomyTests.Prefs("statistics", "{\"daysPlayedInARow\":5,\"lastDatePlayed\":\"" + DateTime.Now.AddDays(-3) + "\"}"));
 		Assert.Equal(1, Statistics.Instance.DaysPlayedInARow);
-		output += GameplayJobsTests.Play() + GameplayJobsTests.DieEarly();
-		Assert.Equal(2, Statistics.Instance.TotalDeathCount);
-		Assert.Contains("\"deathsByLevel\":[0,2]", PlayerPrefs.GetString("statistics"));
-		Assert.Contains("\"daysPlayedInARow\":1,", PlayerPrefs.GetString("statistics"));
 		TestScene.AssertNoException(output);
 	}
 }

@@ -43,11 +43,14 @@ public class SkinJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// A skin unlocked by its threshold is announced by the SkinUnlocked popup when the next run ends; its Use button equips it.
+	// A skin unlocked by its threshold is saved as unlocked and pending, announced by the SkinUnlocked popup when the next run ends; its Use button equips it.
 	[Fact]
 	public void UnlockedSkinPopupAfterTheRunEquipsIt()
 	{
 		string output = StartWithPotusStick(1);
+		Assert.Equal(Skin.PotusStick, SkinState.PendingSkin);
+		Assert.True(SkinState.HasUnseenSkins);
+		Assert.Contains("PotusStick", PlayerPrefs.GetString("unlockedSkins"));
 		output += TestScene.Run("wait 1", "tap", "wait 3", "screen");
 		Assert.Contains("popups: SkinUnlocked", output);
 		Assert.Contains("mAchievementDescription: You unlocked PotusStick", output);

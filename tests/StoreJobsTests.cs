@@ -48,13 +48,14 @@ public class StoreJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Winning level 10 activates the starter-pack offer and the success screen shows it; buying it unpaid adds nothing and the offer stays; paid, it gives 500 coins and ends.
+	// Winning level 10 activates the 48-hour starter-pack offer and the success screen shows it with its countdown; buying it unpaid adds nothing and the offer stays; paid, it gives 500 coins and ends.
 	[Fact]
 	public void StarterPackOfferedAtLevelTenAndCreditedOnlyWhenPaid()
 	{
 		string output = GameplayJobsTests.StartAt(9) + TestScene.Run("wait 1", "tap", "wait 1.38", "hold 0.3", "wait 2.58", "hold 0.3", "wait 12", "screen");
 		Assert.Contains("state: LevelSuccessful", output);
 		Assert.Contains("popups: StarterPack", output);
+		Assert.Matches("mTimerLabel: 47:59:5[0-9]", output);
 		Assert.Equal("Active", PlayerPrefs.GetString("starterPackState"));
 
 		output += TestScene.Run("click StarterPackPopup.OnBuyButtonClicked", "wait 0.2");
