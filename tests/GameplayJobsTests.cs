@@ -211,16 +211,20 @@ public class GameplayJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Winning level 16 shows "New Levels Coming Soon!"; a tap then marks the game finished (best level 16) and returns to the title.
+	// Winning level 139 unlocks Gift (level 140 reached); winning the last level, 140, shows "New Levels Coming Soon!", and a tap then marks the game finished (best level 140) and returns to the title.
 	[Fact]
 	public void WinningTheLastLevelShowsComingSoon()
 	{
-		string output = StartAt(15) + Play() + Win();
-		output += TestScene.Run("click SkinUnlockedPopup.OnCloseButtonClicked", "wait 1");
+		string output = StartAt(138) + Play();
+		Assert.False(SkinState.IsSkinUnlocked(Skin.Gift));
+		output += Win();
+		Assert.True(SkinState.IsSkinUnlocked(Skin.Gift));
+
+		output += StartAt(139) + Play() + Win() + TestScene.Run("click SkinUnlockedPopup.OnCloseButtonClicked", "wait 1");
 		Assert.Contains("mText: New Levels Coming Soon!", TestScene.Run("screen"));
-		Assert.Equal(15, PlayerPrefs.GetInt("bestLevel"));
+		Assert.Equal(139, PlayerPrefs.GetInt("bestLevel"));
 		output += TestScene.Run("tap", "wait 1");
-		Assert.Equal(16, PlayerPrefs.GetInt("bestLevel"));
+		Assert.Equal(140, PlayerPrefs.GetInt("bestLevel"));
 		Assert.Equal("Title", Screen("state"));
 		TestScene.AssertNoException(output);
 	}

@@ -22,11 +22,12 @@ public class LevelDataTests
 	[Fact]
 	public void EveryLevelBuildsItsElements()
 	{
-		for (int i = 0; i <= 16; i++)
+		int count = LevelData.Instance.LevelCount;
+		for (int i = 0; i <= count; i++)
 		{
 			TestScene.Start();
 			Scene scene = TestScene.Scene;
-			GameElement[] elements = i < 16 ? LevelData.Instance.GetLevelDefinition(i).gameElements : new GameElement[0];
+			GameElement[] elements = i < count ? LevelData.Instance.GetLevelDefinition(i).gameElements : new GameElement[0];
 			GameElement[] grounds = elements.Where(e => e.item != "cannon").ToArray();
 
 			SceneBuilder.Get<GameRunController>().StartLevel(i, LevelMode.Practice, ChallengeType.Regular);

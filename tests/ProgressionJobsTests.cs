@@ -8,12 +8,13 @@ using Xunit;
 /// </summary>
 public class ProgressionJobsTests
 {
-	// The level map opens from the title; a locked level is refused, an unlocked one becomes current and is played on the next tap.
+	// The level map opens from the title with a cell for each of the 140 levels; a locked level is refused, an unlocked one becomes current and is played on the next tap.
 	[Fact]
 	public void LevelSelectionStartsAnUnlockedLevel()
 	{
 		string output = GameplayJobsTests.StartAt(3) + TestScene.Run("wait 1", "click TitleScreen.OnLevelSelectButtonClick");
 		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
+		Assert.Equal(140, TestScene.Field<RectTransform[]>(SceneBuilder.Get<LevelSelector>(), "mButtonCells").Length);
 		output += TestScene.Run("click LevelSelector.OnLevelButtonClicked 4");
 		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
 		Assert.Equal(3, ProfileState.CurrentLevel);
@@ -44,18 +45,21 @@ public class ProgressionJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Finishing level 7 unlocks the Harmless Spree mission; its 4 levels won in a row make the chest claimable, and opening it gives the Astronaut skin.
+	// Finishing level 7 unlocks the Harmless Spree mission on its next row (after row 10: levels 90, 61, 42 and 7); its 4 levels won in a row make the chest claimable, and opening it gives the Astronaut skin.
 	[Fact]
 	public void MissionUnlocksIsRunAndItsChestClaimed()
 	{
-		string output = GameplayJobsTests.StartAt(6) + GameplayJobsTests.Play() + GameplayJobsTests.Win();
+		string prefs = TestScene.NewPrefsFile();
+		PlayerPrefs.FilePath = prefs;
+		PlayerPrefs.SetInt("harmlessSpreeMissionIndex", 10);
+		string output = GameplayJobsTests.StartAt(6, 5, prefs) + GameplayJobsTests.Play() + GameplayJobsTests.Win();
 		Assert.Equal("MissionProgress", GameplayJobsTests.Screen("popups"));
 		Assert.Equal(MissionId.HarmlessSpree, MissionState.Instance.ActiveMissionId);
 		Assert.Equal(MissionStatus.Unlocked, MissionState.Instance.GetMissionStatus(MissionId.HarmlessSpree));
 		for (int step = 0; step < 4; step++)
 		{
-			// Mission rows name levels beyond 16: the runner is alone and wins by running.
-			output += TestScene.Run("click MissionProgressPopup.OnRunButtonClicked", "wait 10");
+			output += TestScene.Run("click MissionProgressPopup.OnRunButtonClicked") + GameplayJobsTests.Win();
+			Assert.Contains("missionName=" + LevelData.Instance.GetNarrativeForLevelIndex(new[] { 89, 60, 41, 6 }[step]) + ",", output);
 			Assert.Equal("Title", GameplayJobsTests.Screen("state"));
 			Assert.Equal("MissionProgress", GameplayJobsTests.Screen("popups"));
 		}
