@@ -80,6 +80,31 @@ public class StoreJobsTests
 		TestScene.AssertNoException(output);
 	}
 
+	// A restore the store confirms (armed by the test; the menu's restore button shows on iOS only) opens the restore-successful popup.
+	[Fact]
+	public void ConfirmedRestoreOpensRestoreSuccessful()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 1.1");
+		PsdkBilling.SucceedRestoresForTest();
+		IapService.Instance.RestorePurchases();
+		output += TestScene.Run("wait 0.2", "screen");
+		Assert.Contains("popups: RestoreSuccessful\n", output);
+		TestScene.AssertNoException(output);
+	}
+
+	// Billing knows no prices: the store's four price labels read "Unavailable".
+	[Fact]
+	public void StorePricesReadUnavailable()
+	{
+		TestScene.Start();
+		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "screen");
+		foreach (string label in new[] { "mHundredCoinsPriceText", "mFourHundredCoinsPriceText", "mTwoThousandConsPriceText", "mNoAdsPriceText" })
+		{
+			Assert.Contains("  " + label + ": Unavailable\n", output);
+		}
+		TestScene.AssertNoException(output);
+	}
+
 	// Offline, a store purchase and a rate-us click open the no-internet popup instead: no purchase starts, no rating is marked.
 	[Fact]
 	public void OfflinePurchaseAndRateUsOpenNoInternet()

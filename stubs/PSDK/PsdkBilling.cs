@@ -1,10 +1,13 @@
 // Stand-in for the game's SDK (PSDK), written from the game's calls: billing. It answers unpaid:
-// nothing is purchased, prices are empty, a purchase ends (next frame) in the purchased event with a
-// failed result and a restore reports failure. Only a test's own call to
-// PsdkBilling.CompletePurchaseForTest reports a successful purchase; nothing in the game or host
-// calls it.
+// nothing is purchased, prices are unknown (null), a purchase ends (next frame) in the purchased
+// event with a failed result and a restore reports failure. Only a test's own calls (internal,
+// visible to the tests alone) report a successful purchase (CompletePurchaseForTest) or make the
+// restores that follow succeed (SucceedRestoresForTest).
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using TabTale.Plugins.PSDK;
+
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace TabTale
 {
@@ -51,21 +54,31 @@ namespace TabTale.Plugins.PSDK
 	public class PsdkBilling : IPsdkBilling
 	{
 		private readonly HashSet<string> mPurchased = new HashSet<string>();
+		private bool mRestoreSucceeds;
 
 		/// <summary>
 		/// For tests only: records the item as purchased and raises the purchased event with a
 		/// successful result, as the store would after a paid purchase.
 		/// </summary>
-		public static void CompletePurchaseForTest(string iapId)
+		internal static void CompletePurchaseForTest(string iapId)
 		{
 			((PsdkBilling)PSDKMgr.Instance.GetBilling()).mPurchased.Add(iapId);
 			PsdkUtils.Print("billing purchase " + iapId + " -> success (test)");
 			PsdkEventSystem.Instance.RaiseBillingPurchased(CreateResult(iapId, BILLING_RESULT.SUCCESS, BILLING_ERROR.NONE));
 		}
 
+		/// <summary>
+		/// For tests only: the restores that follow report success, as the store would for a user
+		/// with earlier purchases.
+		/// </summary>
+		internal static void SucceedRestoresForTest()
+		{
+			((PsdkBilling)PSDKMgr.Instance.GetBilling()).mRestoreSucceeds = true;
+		}
+
 		public void InitBilling() { PsdkUtils.Print("billing init"); }
 		public bool IsPurchased(string itemId) { return mPurchased.Contains(itemId); }
-		public string GetLocalizedPriceString(string itemId) { return string.Empty; }
+		public string GetLocalizedPriceString(string itemId) { return null; }
 
 		public void PurchaseItem(string itemId)
 		{
@@ -76,9 +89,9 @@ namespace TabTale.Plugins.PSDK
 
 		public void RestorePurchases()
 		{
-			PsdkUtils.Print("billing restore -> failed");
+			PsdkUtils.Print("billing restore -> " + (mRestoreSucceeds ? "success (test)" : "failed"));
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
-			eventSystem.Later(() => eventSystem.RaiseBillingPurchaseRestored(false));
+			eventSystem.Later(() => eventSystem.RaiseBillingPurchaseRestored(mRestoreSucceeds));
 		}
 
 		public string GetMainId(string iapId) { return iapId; }
