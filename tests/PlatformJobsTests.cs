@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlatformJobsTests
@@ -109,6 +110,27 @@ public class PlatformJobsTests
 
 		output += TestScene.Run("click PostGameRunScreen.OnLevelSelectButtonClick", "click LevelSelector.OnLevelButtonClicked 0", "screen");
 		Assert.Contains("mLevelNarrative: LEARN TO JUMP", output);
+		TestScene.AssertNoException(output);
+	}
+
+	// With the internet gone, sign-in fails (the login button stays) and a death past the revive threshold offers no video: the video button is off and pressing it ends the run.
+	[Fact]
+	public void OfflineOffersNoSignInAndNoVideoRevive()
+	{
+		string output = GameplayJobsTests.StartAt(1, 100);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		output += TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked", "click MenuPopup.OnGpgsLoginButtonClicked", "wait 0.1");
+		Assert.Contains("[psdk] social authenticate -> failed", output);
+		Assert.False(GpgsLoginService.Instance.IsLoggedIn());
+		Assert.True(TestScene.Field<Button>(SceneBuilder.Get<MenuPopup>(), "mGpgsLoginButton").gameObject.activeSelf);
+
+		output += TestScene.Run("back") + GameplayJobsTests.Play() + GameplayJobsTests.DieLate();
+		Assert.Equal("state: InGame | popups: Revive", Stacks());
+		Assert.Contains("reviveOffered=rvNotAvailable", output);
+		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<RevivePopup>(), "rvButton").interactable);
+		output += TestScene.Run("click RevivePopup.OnReviveButtonClicked", "wait 0.5");
+		Assert.Equal("state: LevelFailed | popups: ", Stacks());
+		Assert.Equal(0, PlayerPrefs.GetInt("userRvCount"));
 		TestScene.AssertNoException(output);
 	}
 }

@@ -120,4 +120,16 @@ public class StoreJobsTests
 		Assert.Equal(0, PlayerPrefs.GetInt("wasRateGiven"));
 		TestScene.AssertNoException(output);
 	}
+
+	// Offline the SDK has no video: the store's video button is not interactable and a click on it gives no coins.
+	[Fact]
+	public void OfflineStoreVideoGivesNoCoins()
+	{
+		TestScene.Start(online: false);
+		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnRvButtonClicked", "wait 0.2");
+		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<StorePopup>(), "mRvButton").interactable);
+		Assert.Equal(5, CoinManager.Instance.TotalCoins);
+		Assert.DoesNotContain("rvWatched", output);
+		TestScene.AssertNoException(output);
+	}
 }

@@ -2,6 +2,7 @@
 // up and hands out its services. Every call the game makes that a player would notice is printed on
 // one line to standard output as "[psdk] <what was asked>" (analytics events: see PsdkAnalytics.cs).
 using System;
+using UnityEngine;
 
 namespace TabTale.Plugins.PSDK
 {
@@ -75,6 +76,7 @@ namespace TabTale.Plugins.PSDK
 	{
 		public static void NativeLog(string msg) { Print(msg); }
 		internal static void Print(string text) { Console.WriteLine("[psdk] " + text); }
+		internal static bool IsOffline() { return Application.internetReachability == NetworkReachability.NotReachable; }
 	}
 
 	public interface IPsdkService

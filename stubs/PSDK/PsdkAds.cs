@@ -1,6 +1,7 @@
 // Stand-in for the game's SDK (PSDK), written from the game's calls: ads. A location (interstitial,
-// session start, more apps) is always ready; Show raises shown in the next frame and closed in the
-// frame after. The rewarded ad is always ready and reports a completed view in the next frame.
+// session start, more apps) is ready unless there is no internet; Show raises shown in the next
+// frame and closed in the frame after. The rewarded ad is ready unless there is no internet and
+// reports a completed view in the next frame. With no internet nothing is shown.
 // Banners and native campaigns print what is asked (a native campaign always shows).
 using UnityEngine;
 
@@ -33,10 +34,14 @@ namespace TabTale.Plugins.PSDK
 	internal class PsdkLocationManager : IPsdkLocationManagerService
 	{
 		public long ReportLocation(string location) { return 0L; }
-		public bool IsLocationReady(string location) { return true; }
+		public bool IsLocationReady(string location) { return !PsdkUtils.IsOffline(); }
 
 		public long Show(string location)
 		{
+			if (!IsLocationReady(location))
+			{
+				return 0L;
+			}
 			PsdkUtils.Print("location show " + location);
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
 			eventSystem.Later(() =>
@@ -50,10 +55,14 @@ namespace TabTale.Plugins.PSDK
 
 	internal class PsdkRewardedAds : IPsdkRewardedAds
 	{
-		public bool IsAdReady() { return true; }
+		public bool IsAdReady() { return !PsdkUtils.IsOffline(); }
 
 		public bool ShowAd()
 		{
+			if (!IsAdReady())
+			{
+				return false;
+			}
 			PsdkUtils.Print("rewarded show");
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
 			eventSystem.Later(() => eventSystem.RaiseRewardedAdClosed(true));

@@ -37,7 +37,8 @@ namespace TabTale.Plugins.PSDK
 	}
 
 	/// <summary>
-	/// Sign-in succeeds (reported in the next frame); achievement reports are accepted.
+	/// Sign-in succeeds unless there is no internet (reported in the next frame); achievement reports
+	/// are accepted.
 	/// </summary>
 	internal class PsdkSocial : IPsdkSocial
 	{
@@ -48,10 +49,10 @@ namespace TabTale.Plugins.PSDK
 
 		public void Authenticate()
 		{
-			mIsAuthenticated = true;
-			PsdkUtils.Print("social authenticate");
+			mIsAuthenticated = !PsdkUtils.IsOffline();
+			PsdkUtils.Print("social authenticate" + (mIsAuthenticated ? "" : " -> failed"));
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
-			eventSystem.Later(() => eventSystem.RaiseSocialAuthenticate(true));
+			eventSystem.Later(() => eventSystem.RaiseSocialAuthenticate(mIsAuthenticated));
 		}
 
 		public void SignOut()
