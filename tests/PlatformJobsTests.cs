@@ -133,4 +133,24 @@ public class PlatformJobsTests
 		Assert.Equal(0, PlayerPrefs.GetInt("userRvCount"));
 		TestScene.AssertNoException(output);
 	}
+
+	// A location (more apps) and a rewarded video (the store's; pressed without the click's frame, as the video shows at once) mute the game's audio while they show; their closing unmutes it.
+	[Fact]
+	public void AdsMuteTheAudioWhileShown()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 1.1", "click ButtonPanel.OnMoreAppsButtonClicked");
+		AudioSource music = TestScene.Field<AudioSource>(AudioPlayer.Instance, "mMusicSource");
+		Assert.Equal(0f, music.volume);
+		output += TestScene.Run("wait 0.01");
+		Assert.Equal(1f, music.volume);
+		Assert.Contains("[psdk] location show moreApps", output);
+
+		output += TestScene.Run("click CoinsIndicator.OnCoinsButtonClicked");
+		SceneBuilder.Get<StorePopup>().OnRvButtonClicked();
+		Assert.Equal(0f, music.volume);
+		output += TestScene.Run("wait 0.01");
+		Assert.Equal(1f, music.volume);
+		Assert.Equal(30, CoinManager.Instance.TotalCoins);
+		TestScene.AssertNoException(output);
+	}
 }

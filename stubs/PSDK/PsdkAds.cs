@@ -1,7 +1,9 @@
 // Stand-in for the game's SDK (PSDK), written from the game's calls: ads. A location (interstitial,
 // session start, more apps) is ready unless there is no internet; Show raises shown in the next
-// frame and closed in the frame after. The rewarded ad is ready unless there is no internet and
-// reports a completed view in the next frame. With no internet nothing is shown.
+// frame and closed in the frame after. The rewarded ad is ready unless there is no internet, shows
+// at once and reports a completed view in the next frame. With no internet nothing is shown. The
+// game's music is paused (pauseGameMusicEvent true) while a location or the rewarded ad shows and
+// resumed (false) when it closes.
 // Banners and native campaigns print what is asked (a native campaign always shows).
 using UnityEngine;
 
@@ -47,7 +49,12 @@ namespace TabTale.Plugins.PSDK
 			eventSystem.Later(() =>
 			{
 				eventSystem.RaiseShown(location);
-				eventSystem.Later(() => eventSystem.RaiseClosed(location));
+				eventSystem.RaisePauseGameMusic(true);
+				eventSystem.Later(() =>
+				{
+					eventSystem.RaiseClosed(location);
+					eventSystem.RaisePauseGameMusic(false);
+				});
 			});
 			return 0L;
 		}
@@ -65,7 +72,12 @@ namespace TabTale.Plugins.PSDK
 			}
 			PsdkUtils.Print("rewarded show");
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
-			eventSystem.Later(() => eventSystem.RaiseRewardedAdClosed(true));
+			eventSystem.RaisePauseGameMusic(true);
+			eventSystem.Later(() =>
+			{
+				eventSystem.RaisePauseGameMusic(false);
+				eventSystem.RaiseRewardedAdClosed(true);
+			});
 			return true;
 		}
 	}

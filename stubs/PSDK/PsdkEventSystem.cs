@@ -69,6 +69,7 @@ namespace TabTale.Plugins.PSDK
 		internal void RaiseReady() { onPsdkReady?.Invoke(); }
 		internal void RaiseRewardedAdReady() { onRewardedAdIsReadyEvent?.Invoke(); }
 		internal void RaiseConfigurationLoaded() { onConfigurationLoaded?.Invoke(); }
+		internal void RaisePauseGameMusic(bool isMute) { pauseGameMusicEvent?.Invoke(isMute); }
 		internal void RaiseShown(string location) { onShownEvent?.Invoke(location, 0L); }
 		internal void RaiseClosed(string location) { onClosedEvent?.Invoke(location, 0L); }
 		internal void RaiseEngagementComplete(string decisionPoint, Dictionary<string, object> response) { OnRequestEngagementCompleteEvent?.Invoke(decisionPoint, response); }
