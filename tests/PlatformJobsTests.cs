@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -152,5 +153,25 @@ public class PlatformJobsTests
 		Assert.Equal(1f, music.volume);
 		Assert.Equal(30, CoinManager.Instance.TotalCoins);
 		TestScene.AssertNoException(output);
+	}
+
+	// With GAME_ENGAGEMENT_GROUP=B the engagement answer puts a fresh player in group B: saved, logged with the answer's variant, and winning level 7 activates no mission.
+	[Fact]
+	public void EngagementGroupSettingChoosesTheMissionGroup()
+	{
+		Environment.SetEnvironmentVariable("GAME_ENGAGEMENT_GROUP", "B");
+		try
+		{
+			string output = GameplayJobsTests.StartAt(6) + GameplayJobsTests.Play() + GameplayJobsTests.Win();
+			Assert.Equal("B", PlayerPrefs.GetString("missionGroupKey"));
+			Assert.Contains("[analytics] engageResponseStatus {timedOut=0, groupName=variantB}", output);
+			Assert.False(MissionState.Instance.HasActiveMission());
+			Assert.Equal("state: LevelSuccessful | popups: ", Stacks());
+			TestScene.AssertNoException(output);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_ENGAGEMENT_GROUP", null);
+		}
 	}
 }

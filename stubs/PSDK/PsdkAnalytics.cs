@@ -4,7 +4,9 @@
 //     [analytics] <eventName> {<key>=<value>, <key>=<value>, ...}
 // Keys in the order the game added them; values formatted with the invariant culture (bools as
 // True/False, enums by name, null as empty); no parameters gives {}.
-// An engagement request is accepted and completes in the next frame with an empty response.
+// An engagement request is accepted and completes in the next frame with an empty response or,
+// when the environment variable GAME_ENGAGEMENT_GROUP names a group, with an answer that puts the
+// player in that group (parameters.normerixVersion; variant "variant<group>"; not cached).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,8 +32,16 @@ namespace TabTale.Plugins.PSDK
 		public bool RequestEngagement(string decisionPoint, Dictionary<string, object> parameters)
 		{
 			PsdkUtils.Print("requestEngagement " + decisionPoint);
+			string group = Environment.GetEnvironmentVariable("GAME_ENGAGEMENT_GROUP");
+			Dictionary<string, object> response = new Dictionary<string, object>();
+			if (!string.IsNullOrEmpty(group))
+			{
+				response["parameters"] = new Dictionary<string, object> { { "normerixVersion", group } };
+				response["eventParams"] = new Dictionary<string, object> { { "responseVariantName", "variant" + group } };
+				response["isCachedResponse"] = false;
+			}
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
-			eventSystem.Later(() => eventSystem.RaiseEngagementComplete(decisionPoint, new Dictionary<string, object>()));
+			eventSystem.Later(() => eventSystem.RaiseEngagementComplete(decisionPoint, response));
 			return true;
 		}
 	}
