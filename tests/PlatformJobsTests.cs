@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlatformJobsTests
@@ -101,5 +103,66 @@ public class PlatformJobsTests
 		output += TestScene.Run("click PostGameRunScreen.OnLevelSelectButtonClick", "click LevelSelector.OnLevelButtonClicked 0", "screen");
 		Assert.Contains("mLevelNarrative: LEARN TO JUMP", output);
 		TestScene.AssertNoException(output);
+	}
+
+	// With the internet gone, sign-in fails (the login button stays) and a death past the revive threshold offers no video: the video button is off and pressing it ends the run.
+	[Fact]
+	public void OfflineOffersNoSignInAndNoVideoRevive()
+	{
+		string output = GameplayJobsTests.StartAt(1, 100);
+		Application.internetReachability = NetworkReachability.NotReachable;
+		output += TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked", "click MenuPopup.OnGpgsLoginButtonClicked", "wait 0.1");
+		Assert.Contains("[psdk] social authenticate -> failed", output);
+		Assert.False(GpgsLoginService.Instance.IsLoggedIn());
+		Assert.True(TestScene.Field<Button>(SceneBuilder.Get<MenuPopup>(), "mGpgsLoginButton").gameObject.activeSelf);
+
+		output += TestScene.Run("back") + GameplayJobsTests.Play() + GameplayJobsTests.DieLate();
+		Assert.Equal("state: InGame | popups: Revive", Stacks());
+		Assert.Contains("reviveOffered=rvNotAvailable", output);
+		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<RevivePopup>(), "rvButton").interactable);
+		output += TestScene.Run("click RevivePopup.OnReviveButtonClicked", "wait 0.5");
+		Assert.Equal("state: LevelFailed | popups: ", Stacks());
+		Assert.Equal(0, PlayerPrefs.GetInt("userRvCount"));
+		TestScene.AssertNoException(output);
+	}
+
+	// A location (more apps) and a rewarded video (the store's; pressed without the click's frame, as the video shows at once) mute the game's audio while they show; their closing unmutes it.
+	[Fact]
+	public void AdsMuteTheAudioWhileShown()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 1.1", "click ButtonPanel.OnMoreAppsButtonClicked");
+		AudioSource music = TestScene.Field<AudioSource>(AudioPlayer.Instance, "mMusicSource");
+		Assert.Equal(0f, music.volume);
+		output += TestScene.Run("wait 0.01");
+		Assert.Equal(1f, music.volume);
+		Assert.Contains("[psdk] location show moreApps", output);
+
+		output += TestScene.Run("click CoinsIndicator.OnCoinsButtonClicked");
+		SceneBuilder.Get<StorePopup>().OnRvButtonClicked();
+		Assert.Equal(0f, music.volume);
+		output += TestScene.Run("wait 0.01");
+		Assert.Equal(1f, music.volume);
+		Assert.Equal(30, CoinManager.Instance.TotalCoins);
+		TestScene.AssertNoException(output);
+	}
+
+	// With GAME_ENGAGEMENT_GROUP=B the engagement answer puts a fresh player in group B: saved, logged with the answer's variant, and winning level 7 activates no mission.
+	[Fact]
+	public void EngagementGroupSettingChoosesTheMissionGroup()
+	{
+		Environment.SetEnvironmentVariable("GAME_ENGAGEMENT_GROUP", "B");
+		try
+		{
+			string output = GameplayJobsTests.StartAt(6) + GameplayJobsTests.Play() + GameplayJobsTests.Win();
+			Assert.Equal("B", PlayerPrefs.GetString("missionGroupKey"));
+			Assert.Contains("[analytics] engageResponseStatus {timedOut=0, groupName=variantB}", output);
+			Assert.False(MissionState.Instance.HasActiveMission());
+			Assert.Equal("state: LevelSuccessful | popups: ", Stacks());
+			TestScene.AssertNoException(output);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_ENGAGEMENT_GROUP", null);
+		}
 	}
 }

@@ -1,6 +1,9 @@
 // Stand-in for the game's SDK (PSDK), written from the game's calls: ads. A location (interstitial,
-// session start, more apps) is always ready; Show raises shown in the next frame and closed in the
-// frame after. The rewarded ad is always ready and reports a completed view in the next frame.
+// session start, more apps) is ready unless there is no internet; Show raises shown in the next
+// frame and closed in the frame after. The rewarded ad is ready unless there is no internet, shows
+// at once and reports a completed view in the next frame. With no internet nothing is shown. The
+// game's music is paused (pauseGameMusicEvent true) while a location or the rewarded ad shows and
+// resumed (false) when it closes.
 // Banners and native campaigns print what is asked (a native campaign always shows).
 using UnityEngine;
 
@@ -33,16 +36,25 @@ namespace TabTale.Plugins.PSDK
 	internal class PsdkLocationManager : IPsdkLocationManagerService
 	{
 		public long ReportLocation(string location) { return 0L; }
-		public bool IsLocationReady(string location) { return true; }
+		public bool IsLocationReady(string location) { return !PsdkUtils.IsOffline(); }
 
 		public long Show(string location)
 		{
+			if (!IsLocationReady(location))
+			{
+				return 0L;
+			}
 			PsdkUtils.Print("location show " + location);
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
 			eventSystem.Later(() =>
 			{
 				eventSystem.RaiseShown(location);
-				eventSystem.Later(() => eventSystem.RaiseClosed(location));
+				eventSystem.RaisePauseGameMusic(true);
+				eventSystem.Later(() =>
+				{
+					eventSystem.RaiseClosed(location);
+					eventSystem.RaisePauseGameMusic(false);
+				});
 			});
 			return 0L;
 		}
@@ -50,13 +62,22 @@ namespace TabTale.Plugins.PSDK
 
 	internal class PsdkRewardedAds : IPsdkRewardedAds
 	{
-		public bool IsAdReady() { return true; }
+		public bool IsAdReady() { return !PsdkUtils.IsOffline(); }
 
 		public bool ShowAd()
 		{
+			if (!IsAdReady())
+			{
+				return false;
+			}
 			PsdkUtils.Print("rewarded show");
 			PsdkEventSystem eventSystem = PsdkEventSystem.Instance;
-			eventSystem.Later(() => eventSystem.RaiseRewardedAdClosed(true));
+			eventSystem.RaisePauseGameMusic(true);
+			eventSystem.Later(() =>
+			{
+				eventSystem.RaisePauseGameMusic(false);
+				eventSystem.RaiseRewardedAdClosed(true);
+			});
 			return true;
 		}
 	}
