@@ -106,12 +106,17 @@ public class StoreJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Offline, a store purchase and a rate-us click open the no-internet popup instead: no purchase starts, no rating is marked.
+	// Offline, the store's video button is off and gives no coins, and a store purchase and a rate-us click open the no-internet popup instead: no purchase starts, no rating is marked.
 	[Fact]
-	public void OfflinePurchaseAndRateUsOpenNoInternet()
+	public void OfflineStoreAndRateUsOfferNothing()
 	{
 		TestScene.Start(online: false);
-		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnHundredCoinsClicked", "screen");
+		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnRvButtonClicked", "wait 0.2");
+		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<StorePopup>(), "mRvButton").interactable);
+		Assert.Equal(5, CoinManager.Instance.TotalCoins);
+		Assert.DoesNotContain("rvWatched", output);
+
+		output += TestScene.Run("click StorePopup.OnHundredCoinsClicked", "screen");
 		Assert.Contains("popups: Store > NoInternet", output);
 		Assert.DoesNotContain("billing purchase", output);
 
@@ -119,18 +124,6 @@ public class StoreJobsTests
 		Assert.Contains("popups: NoInternet", output);
 		Assert.DoesNotContain("rateUs show", output);
 		Assert.Equal(0, PlayerPrefs.GetInt("wasRateGiven"));
-		TestScene.AssertNoException(output);
-	}
-
-	// Offline the SDK has no video: the store's video button is not interactable and a click on it gives no coins.
-	[Fact]
-	public void OfflineStoreVideoGivesNoCoins()
-	{
-		TestScene.Start(online: false);
-		string output = TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked", "click StorePopup.OnRvButtonClicked", "wait 0.2");
-		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<StorePopup>(), "mRvButton").interactable);
-		Assert.Equal(5, CoinManager.Instance.TotalCoins);
-		Assert.DoesNotContain("rvWatched", output);
 		TestScene.AssertNoException(output);
 	}
 }
