@@ -1,9 +1,11 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -77,26 +79,60 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// Calls the method on the scene's component of that type (the active one if several), as a
-	/// button's persistent onClick does; a non-public method is what a button wired in code calls.
+	/// What a touch on the showing screen does, on an active component of that game type: calls its
+	/// public handler (no property accessor), as a button's persistent onClick does; presses the active
+	/// button that the code wired to that non-public method with that argument (the value its listener
+	/// captured, as the level and skin cells do); or sets the active Toggle held in that field.
+	/// Anything else is refused.
 	/// </summary>
 	private static void Click(string target, string argument)
 	{
 		int dot = target.LastIndexOf('.');
+		string name = target.Substring(dot + 1);
 		Type type = typeof(AppInit).Assembly.GetType(target.Substring(0, dot), true);
-		Component component = SceneBuilder.FindAll(type).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).First();
-		MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.Where(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == (argument == null ? 0 : 1))
-			.OrderBy(m => m.IsPublic ? 0 : 1).First();
-		object[] arguments = argument == null ? null : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+		Component component = SceneBuilder.IsGameType(type) ? SceneBuilder.FindAll(type).FirstOrDefault(c => c.gameObject.activeInHierarchy) : null;
+		MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+			.FirstOrDefault(m => m.Name == name && !m.IsSpecialName && m.GetParameters().Length == (argument == null ? 0 : 1));
+		object value = method != null && argument != null ? Convert(argument, method.GetParameters()[0].ParameterType) : null;
+		Action press = component == null ? null
+			: method == null ? SetToggle(type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(component) as Toggle, argument)
+			: method.IsPublic ? () => method.Invoke(component, value == null ? null : new[] { value })
+			: WiredButton(method, value);
+		if (press == null)
+		{
+			Console.WriteLine("refused: " + target + " is no button or toggle on the showing screen");
+			return;
+		}
 		try
 		{
-			method.Invoke(component, arguments);
+			press();
 		}
-		catch (TargetInvocationException e)
+		catch (Exception e)
 		{
-			Debug.LogException(e.InnerException);
+			Debug.LogException(e is TargetInvocationException ? e.InnerException : e);
 		}
+	}
+
+	/// <summary>Presses the first active button with a listener whose body calls the method and which captured the value.</summary>
+	private static Action WiredButton(MethodInfo method, object value)
+	{
+		FieldInfo listeners = typeof(UnityEvent).GetField("mListeners", BindingFlags.Instance | BindingFlags.NonPublic);
+		Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => ((List<UnityAction>)listeners.GetValue(b.onClick))
+			.Any(l => Calls(l.Method, method) && l.Target.GetType().GetFields().Any(f => Equals(f.GetValue(l.Target), value))));
+		return button == null ? null : button.onClick.Invoke;
+	}
+
+	/// <summary>Whether the method's token appears in the listener's IL (the call).</summary>
+	private static bool Calls(MethodInfo listener, MethodInfo method)
+	{
+		byte[] il = listener.GetMethodBody().GetILAsByteArray();
+		return Enumerable.Range(0, System.Math.Max(0, il.Length - 3)).Any(i => BitConverter.ToInt32(il, i) == method.MetadataToken);
+	}
+
+	/// <summary>Sets a toggle that is showing (its onValueChanged fires on a change).</summary>
+	private static Action SetToggle(Toggle toggle, string argument)
+	{
+		return toggle != null && toggle.gameObject.activeInHierarchy ? () => toggle.isOn = bool.Parse(argument) : null;
 	}
 
 	private static object Convert(string value, Type type)

@@ -408,7 +408,7 @@ public static class SceneBuilder
 	}
 
 	/// <summary>The game's own types (the engine and SDK stand-ins share the assembly).</summary>
-	private static bool IsGameType(Type type)
+	public static bool IsGameType(Type type)
 	{
 		return type.Assembly == GAME && (type.Namespace == null || !(type.Namespace.StartsWith("UnityEngine") || type.Namespace.StartsWith("TabTale")));
 	}

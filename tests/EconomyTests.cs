@@ -37,7 +37,7 @@ public class EconomyTests
 	{
 		string prefs = TestScene.NewPrefsFile();
 		TestScene.Start(true, prefs);
-		TestScene.Run("wait 1.1");
+		TestScene.Run("wait 1.1", "click CoinsIndicator.OnCoinsButtonClicked");
 		for (int i = 0; i < 6; i++)
 		{
 			TestScene.Run("click StorePopup.OnRvButtonClicked", "wait 0.1");
