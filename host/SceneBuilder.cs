@@ -128,6 +128,8 @@ public static class SceneBuilder
 			}
 		}
 		Set(Get<PopupManager>(), "mPopups", popups);
+		// The mask behind the popups, enabled while one is open, takes the touches meant for the game.
+		EventSystem.current.coveringGraphics = new Graphic[] { Set(Get<PopupManager>(), "mMask", Child(Get<PopupManager>().gameObject, "mMask").AddComponent<Image>()) };
 
 		// The tutorial: paging scroll of one page per tutorial script, each with its own Factory and
 		// LevelView, and a page indicator with one dot per page.

@@ -7,8 +7,14 @@ namespace UnityEngine.EventSystems
 
 		private void OnEnable() { current = this; }
 
-		/// <summary>No UI is drawn, so no pointer is ever over a UI object.</summary>
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
+		/// <summary>
+		/// Stand-in only: nothing is drawn, so no raycast finds the UI under the pointer; the host names
+		/// the graphics that cover the whole screen and take every touch while they show.
+		/// </summary>
+		public UI.Graphic[] coveringGraphics { get; set; } = new UI.Graphic[0];
+
+		/// <summary>True while a covering graphic is active and enabled; no other UI is hit.</summary>
+		public bool IsPointerOverGameObject(int pointerId) { return System.Array.Exists(coveringGraphics, g => g.isActiveAndEnabled); }
 	}
 
 	public class PointerEventData

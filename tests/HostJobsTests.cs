@@ -1,0 +1,17 @@
+using Xunit;
+
+/// <summary>
+/// What a phone does around the game: a touch on an open popup, the app going to the background and back.
+/// </summary>
+public class HostJobsTests
+{
+	// With the exit confirmation open on the title, a tap lands on the popup: the game under it does not start a level.
+	[Fact]
+	public void TapOnAnOpenPopupDoesNotReachTheGame()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 2", "back", "tap", "wait 1", "screen");
+		Assert.Contains("state: Title\npopups: ExitConfirmation\n", output);
+		Assert.DoesNotContain("missionStarted", output);
+		TestScene.AssertNoException(output);
+	}
+}
