@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The host's commands, one a line: tap, hold SECONDS, wait SECONDS, back, click Type.Method [arg],
-/// screen, quit. Frames run at 60 per second.
+/// screen, pause, resume, quit. Frames run at 60 per second.
 /// </summary>
 public static class Commands
 {
@@ -47,6 +47,14 @@ public static class Commands
 					break;
 				case "click":
 					Click(words[1], words.Length > 2 ? words[2] : null);
+					EngineLoop.RunFrame();
+					break;
+				case "pause":
+					EngineLoop.ApplicationPause(true);
+					break;
+				case "resume":
+					EngineLoop.ApplicationPause(false);
+					TabTale.Plugins.PSDK.PsdkEventSystem.Instance.RaiseResume();
 					EngineLoop.RunFrame();
 					break;
 				case "screen":

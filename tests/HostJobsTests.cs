@@ -14,4 +14,16 @@ public class HostJobsTests
 		Assert.DoesNotContain("missionStarted", output);
 		TestScene.AssertNoException(output);
 	}
+
+	// Back from the background, the game tells the SDK it is ready again: banner and session-start location again.
+	[Fact]
+	public void ResumeReadiesTheSdkAgain()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 2");
+		string resumed = TestScene.Run("pause", "resume", "wait 0.1");
+		Assert.Contains("[psdk] appIsReady\n", resumed);
+		Assert.Contains("[psdk] banner show\n", resumed);
+		Assert.Contains("[psdk] location show sessionStart\n", resumed);
+		TestScene.AssertNoException(output + resumed);
+	}
 }

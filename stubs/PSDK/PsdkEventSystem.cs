@@ -76,5 +76,10 @@ namespace TabTale.Plugins.PSDK
 		internal void RaiseSocialAuthenticate(bool isSuccess) { onSocialAuthenticate?.Invoke(isSuccess); }
 		internal void RaiseBillingPurchased(PurchaseIAPResult result) { onBillingPurchased?.Invoke(result); }
 		internal void RaiseBillingPurchaseRestored(bool isSuccess) { onBillingPurchaseRestored?.Invoke(isSuccess); }
+
+		/// <summary>
+		/// For the host: the app came back from the background, as the SDK reports it.
+		/// </summary>
+		public void RaiseResume() { onResumeEvent?.Invoke(AppLifeCycleResumeState.Resume); }
 	}
 }

@@ -90,6 +90,12 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The app goes to the background (true) or comes back (false): OnApplicationPause to the started behaviours.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			Call(ActiveComponents<MonoBehaviour>(), "OnApplicationPause", paused);
+		}
+
 		/// <summary>Forgets the whole scene without callbacks, and resets time, input and PlayerPrefs.</summary>
 		public static void Reset()
 		{
@@ -117,13 +123,13 @@ namespace UnityEngine
 			Application.QuitRequested = false;
 		}
 
-		private static void Call(List<MonoBehaviour> behaviours, string message)
+		private static void Call(List<MonoBehaviour> behaviours, string message, params object[] args)
 		{
 			foreach (MonoBehaviour mb in behaviours)
 			{
 				if (mb.mStarted && !mb.mDestroyed && mb.isActiveAndEnabled)
 				{
-					mb.Send(message);
+					mb.Send(message, args);
 				}
 			}
 		}
