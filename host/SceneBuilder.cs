@@ -40,6 +40,21 @@ public static class SceneBuilder
 		typeof(PageIndicatorView), typeof(Mission),
 	};
 
+	/// <summary>Each skin's unlock rule (SkinUnlockController; Astronaut: MissionProgressPopup), for its locked and unlocked texts.</summary>
+	private static readonly Dictionary<Skin, string> SKIN_RULES = new Dictionary<Skin, string>
+	{
+		{ Skin.Default, "no condition" }, { Skin.Astronaut, "the mission chest" },
+		{ Skin.Ninja, "10 levels passed in a day" }, { Skin.BlueNinja, "20 levels passed in a day" }, { Skin.YellowNinja, "35 levels passed in a day" },
+		{ Skin.Scream, "25 deaths" }, { Skin.ScreamNinja, "250 deaths" }, { Skin.KingScreamNinja, "2500 deaths" },
+		{ Skin.SkeletMan, "5 deaths on one level" }, { Skin.SkeletNinja, "20 deaths on one level" }, { Skin.SkeltKing, "50 deaths on one level" },
+		{ Skin.Santa, "1 revive" }, { Skin.Pirate, "3 revives" }, { Skin.Angel, "10 revives" }, { Skin.AngelNinja, "25 revives" }, { Skin.AngelKing, "50 revives" },
+		{ Skin.PotusStick, "level 17 reached" }, { Skin.RobinHood, "level 42 reached" }, { Skin.StickyMinaj, "level 69 reached" },
+		{ Skin.TurtleNinja, "level 82 reached" }, { Skin.Merlin, "level 100 reached" }, { Skin.Raindeer, "level 130 reached" }, { Skin.Gift, "level 140 reached" },
+		{ Skin.Unicorn, "2 days played in a row, or 15 deaths by triangle in a session" }, { Skin.Lucifer, "3 days played in a row" },
+		{ Skin.Cowboy, "20 deaths by projectile" }, { Skin.Fashionista, "4 skins played" }, { Skin.FashionNinja, "10 skins played" },
+		{ Skin.DizzyDude, "50 rebounds" }, { Skin.Snowman, "20 teleports" }, { Skin.Gingerbread, "50 teleports" },
+	};
+
 	private static readonly Dictionary<Type, Component> smScene = new Dictionary<Type, Component>();
 	private static readonly List<GameObject> smRoots = new List<GameObject>();
 	private static Transform smWorld;
@@ -164,8 +179,8 @@ public static class SceneBuilder
 		skinsHolder.Skins = skins.Select(s => Child(smPrefabs, "Skin." + s)).ToArray();
 		skinsHolder.UnlockedThumbnails = skins.Select(s => new Sprite { name = s }).ToArray();
 		skinsHolder.SkinNames = skins;
-		skinsHolder.AchievementDescriptions = skins.Select(s => "You unlocked " + s).ToArray();
-		skinsHolder.RequiredActions = skins.Select(s => "Keep running to unlock " + s).ToArray();
+		skinsHolder.AchievementDescriptions = skins.Select(s => "Unlocked with " + SKIN_RULES[SkinUtils.SkinFromSkinName(s)]).ToArray();
+		skinsHolder.RequiredActions = skins.Select(s => "Unlock it with " + SKIN_RULES[SkinUtils.SkinFromSkinName(s)]).ToArray();
 
 		var prefabs = Asset<Prefabs>();
 		GameObject player = Child(smPrefabs, "Player", false);

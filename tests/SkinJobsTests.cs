@@ -37,7 +37,7 @@ public class SkinJobsTests
 		output += TestScene.Run("wait 1.1", "click ButtonPanel.OnSkinButtonClicked", "click SkinSelector.OnSkinButtonClicked " + (int)Skin.Pirate, "screen");
 		Assert.Contains("popups: LockedSkinInfo", output);
 		Assert.Contains("mSkinName: Pirate", output);
-		Assert.Contains("mRequiredAction: Keep running to unlock Pirate", output);
+		Assert.Contains("mRequiredAction: Unlock it with 3 revives", output);
 		Assert.Equal(current, SkinState.CurrentSkin);
 		Assert.Contains("state: Title > SkinSelection", output);
 		TestScene.AssertNoException(output);
@@ -50,7 +50,7 @@ public class SkinJobsTests
 		string output = StartWithPotusStick(1);
 		output += TestScene.Run("wait 1", "tap", "wait 3", "screen");
 		Assert.Contains("popups: SkinUnlocked", output);
-		Assert.Contains("mAchievementDescription: You unlocked PotusStick", output);
+		Assert.Contains("mAchievementDescription: Unlocked with level 17 reached", output);
 
 		output += TestScene.Run("click SkinUnlockedPopup.OnUseButtonClicked", "wait 0.5", "screen");
 		Assert.Equal(Skin.PotusStick, SkinState.CurrentSkin);
