@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -88,7 +89,8 @@ public static class Commands
 
 	/// <summary>
 	/// What a touch on the showing screen does, on an active component of that game type: calls its
-	/// public handler (no property accessor), as a button's persistent onClick does; presses the active
+	/// public handler (named as the code names them: On…Click…, On…Toggle, On…Tap…; no other method,
+	/// no property accessor), as a button's persistent onClick does; presses the active
 	/// button that the code wired to that non-public method with that argument (the value its listener
 	/// captured, as the level and skin cells do); or sets the active Toggle held in that field.
 	/// Anything else is refused.
@@ -104,7 +106,7 @@ public static class Commands
 		object value = method != null && argument != null ? Convert(argument, method.GetParameters()[0].ParameterType) : null;
 		Action press = component == null ? null
 			: method == null ? SetToggle(type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(component) as Toggle, argument)
-			: method.IsPublic ? () => method.Invoke(component, value == null ? null : new[] { value })
+			: method.IsPublic && Regex.IsMatch(name, "^On.*(Click|Toggle|Tap)") ? () => method.Invoke(component, value == null ? null : new[] { value })
 			: WiredButton(method, value);
 		if (press == null)
 		{

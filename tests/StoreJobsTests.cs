@@ -69,27 +69,20 @@ public class StoreJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Restore from the menu reports failure: the restore-successful popup does not open (and the button itself is hidden off iOS).
+	// The menu's restore button is hidden off iOS; a restore as it would call it opens the restore-successful popup only when the store confirms it (armed by the test), not when it fails.
 	[Fact]
-	public void FailedRestoreOpensNoPopup()
+	public void OnlyAConfirmedRestoreOpensRestoreSuccessful()
 	{
-		TestScene.Start();
-		string output = TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked", "click MenuPopup.OnRestorePurchasesClicked", "wait 0.2", "screen");
-		Assert.Contains("[psdk] billing restore -> failed", output);
-		Assert.Contains("popups: Menu\n", output);
+		string output = TestScene.Start() + TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked");
 		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<MenuPopup>(), "mRestorePurchasesButton").gameObject.activeSelf);
-		TestScene.AssertNoException(output);
-	}
+		IapService.Instance.RestorePurchases();
+		output += TestScene.Run("wait 0.2", "screen");
+		Assert.Contains("popups: Menu\n", output);
 
-	// A restore the store confirms (armed by the test; the menu's restore button shows on iOS only) opens the restore-successful popup.
-	[Fact]
-	public void ConfirmedRestoreOpensRestoreSuccessful()
-	{
-		string output = TestScene.Start() + TestScene.Run("wait 1.1");
 		PsdkBilling.SucceedRestoresForTest();
 		IapService.Instance.RestorePurchases();
 		output += TestScene.Run("wait 0.2", "screen");
-		Assert.Contains("popups: RestoreSuccessful\n", output);
+		Assert.Contains("popups: Menu > RestoreSuccessful\n", output);
 		TestScene.AssertNoException(output);
 	}
 
