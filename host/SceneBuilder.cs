@@ -179,8 +179,9 @@ public static class SceneBuilder
 		skinsHolder.Skins = skins.Select(s => Child(smPrefabs, "Skin." + s)).ToArray();
 		skinsHolder.UnlockedThumbnails = skins.Select(s => new Sprite { name = s }).ToArray();
 		skinsHolder.SkinNames = skins;
-		skinsHolder.AchievementDescriptions = skins.Select(s => "Unlocked with " + SKIN_RULES[SkinUtils.SkinFromSkinName(s)]).ToArray();
-		skinsHolder.RequiredActions = skins.Select(s => "Unlock it with " + SKIN_RULES[SkinUtils.SkinFromSkinName(s)]).ToArray();
+		string[] rules = skins.Select(s => SKIN_RULES[SkinUtils.SkinFromSkinName(s)]).ToArray();
+		skinsHolder.AchievementDescriptions = rules.Select(r => "Unlocked with " + r).ToArray();
+		skinsHolder.RequiredActions = rules.Select(r => "Unlock it with " + r).ToArray();
 
 		var prefabs = Asset<Prefabs>();
 		GameObject player = Child(smPrefabs, "Player", false);
