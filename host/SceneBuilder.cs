@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -55,6 +56,24 @@ public static class SceneBuilder
 		{ Skin.DizzyDude, "50 rebounds" }, { Skin.Snowman, "20 teleports" }, { Skin.Gingerbread, "50 teleports" },
 	};
 
+	/// <summary>The buttons and toggles that the scene wires to their handlers, by the field that holds them (Type.field → handler).</summary>
+	private static readonly Dictionary<string, string> WIRED = new Dictionary<string, string>
+	{
+		{ "PostGameRunScreen.mStartLevelButton", "OnStartLevelClicked" }, { "PostGameRunScreen.mStatisticsButton", "OnStatisticsButtonClicked" },
+		{ "RevivePopup.rvButton", "OnReviveButtonClicked" }, { "RevivePopup.mCloseButton", "OnCloseButtonClicked" },
+		{ "StorePopup.mRvButton", "OnRvButtonClicked" }, { "StorePopup.mNoAdsButton", "OnNoAdsClicked" }, { "ButtonPanel.mNoAdsButton", "OnNoAdsButtonClicked" },
+		{ "MenuPopup.mSoundToggle", "OnSoundToggle" }, { "MenuPopup.mMusicToggle", "OnMusicToggle" }, { "MenuPopup.mVibrationToggle", "OnVibrationToggle" },
+		{ "MenuPopup.mNoAdsButton", "OnNoAdsClicked" }, { "MenuPopup.mRestorePurchasesButton", "OnRestorePurchasesClicked" },
+		{ "MenuPopup.mGpgsLoginButton", "OnGpgsLoginButtonClicked" }, { "MenuPopup.mGpgsLogoutButton", "OnGpgsLogoutButtonClicked" },
+		{ "MenuPopup.mPrivacySettingsButton", "OnPrivacySettingsButtonClicked" }, { "MenuPopup.mPrivacyPolicyButton", "OnPrivacyPolicyButtonClicked" },
+		{ "MenuPopup.mTermsOfUseButton", "OnTermsOfUseButtonClicked" },
+		{ "MissionProgressPopup.mRunButton", "OnRunButtonClicked" }, { "MissionProgressPopup.mLaterButton", "OnLaterButtonClicked" },
+		{ "MissionProgressPopup.mOpenChestButton", "OnOpenChestButtonClicked" }, { "MissionProgressPopup.mUseSkinButton", "OnUseSkinButtonClicked" },
+		{ "MissionProgressPopup.mCloseButton", "OnCloseButtonClicked" }, { "SkinUnlockedPopup.mCloseButton", "OnCloseButtonClicked" },
+		{ "StarterPackIndicator.mHolder", "OnClick" }, { "MissionIndicator.mHolder", "OnClick" },
+	};
+
+	private static readonly Dictionary<(Component, string), Selectable> smControls = new Dictionary<(Component, string), Selectable>();
 	private static readonly Dictionary<Type, Component> smScene = new Dictionary<Type, Component>();
 	private static readonly List<GameObject> smRoots = new List<GameObject>();
 	private static Transform smWorld;
@@ -78,9 +97,17 @@ public static class SceneBuilder
 		return smRoots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(type.IsInstanceOfType).ToArray();
 	}
 
+	/// <summary>The button or toggle that the scene wired to the component's handler; null when none.</summary>
+	public static Selectable Control(Component component, string handler)
+	{
+		Selectable control;
+		return smControls.TryGetValue((component, handler), out control) ? control : null;
+	}
+
 	public static void Build()
 	{
 		smScene.Clear();
+		smControls.Clear();
 		smRoots.Clear();
 		smAssets.Clear();
 
@@ -120,6 +147,7 @@ public static class SceneBuilder
 				}
 			}
 		}
+		Wire();
 
 		foreach (Type type in sceneTypes)
 		{
@@ -147,11 +175,17 @@ public static class SceneBuilder
 		EventSystem.current.coveringGraphics = new Graphic[] { Set(Get<PopupManager>(), "mMask", Child(Get<PopupManager>().gameObject, "mMask").AddComponent<Image>()) };
 
 		// The tutorial: paging scroll of one page per tutorial script, each with its own Factory and
-		// LevelView, and a page indicator with one dot per page.
+		// LevelView, and a page indicator with one dot per page. The scroll view fills the screen; it and
+		// its content have their pivots on the left edge, where the paging position counts from.
 		GameObject tutorial = popups[(int)Popup.Tutorial];
 		GameObject scroll = Child(tutorial, "Scroll");
 		Add(scroll, typeof(PagingScroll));
+		var view = (RectTransform)scroll.transform;
+		view.sizeDelta = new Vector2(Screen.width, Screen.height);
+		view.pivot = new Vector2(0, 0.5f);
 		RectTransform content = (RectTransform)Child(scroll, "Content").transform;
+		content.anchorMin = content.anchorMax = content.pivot = new Vector2(0, 0.5f);
+		content.anchoredPosition = Vector2.zero;
 		scroll.GetComponent<ScrollRect>().content = content;
 		GameObject indicator = Child(tutorial, "PageIndicator");
 		foreach (Type script in GAME.GetTypes().Where(t => t.IsSubclassOf(typeof(TutorialScript)) && !t.IsAbstract).OrderBy(t => t.Name))
@@ -169,6 +203,31 @@ public static class SceneBuilder
 		GameObject chest = Child(popups[(int)Popup.MissionProgress], "Chest");
 		Set(Get<MissionProgressPopup>(), "mChestAnimator", chest.AddComponent<Animator>()).AddEvent("Open", 1f, "OnChestOpened");
 		chest.AddComponent<ChestOpenNotifier>();
+	}
+
+	/// <summary>Joins each button and toggle of WIRED to its handler, as the scene's persistent listeners do (a button on a plain object is added).</summary>
+	private static void Wire()
+	{
+		foreach (KeyValuePair<string, string> pair in WIRED)
+		{
+			string[] names = pair.Key.Split('.');
+			Type type = GAME.GetType(names[0]);
+			MethodInfo handler = type.GetMethod(pair.Value);
+			foreach (Component owner in FindAll(type))
+			{
+				object held = type.GetField(names[1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+				if (held is Toggle toggle)
+				{
+					toggle.onValueChanged.AddListener((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), owner, handler));
+					smControls[(owner, pair.Value)] = toggle;
+					continue;
+				}
+				GameObject gameObject = held as GameObject ?? ((Component)held).gameObject;
+				Button button = gameObject.GetComponent<Button>() ?? gameObject.AddComponent<Button>();
+				button.onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), owner, handler));
+				smControls[(owner, pair.Value)] = button;
+			}
+		}
 	}
 
 	/// <summary>The scriptable objects: skins and clips by their enums, and the prefabs the factory instantiates.</summary>

@@ -170,12 +170,12 @@ public class GameplayJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// Closing the revive offer ends the run: LevelFailed, no coins spent.
+	// Closing the revive offer (its close button shows two seconds after it opens) ends the run: LevelFailed, no coins spent.
 	[Fact]
 	public void DecliningTheReviveFailsTheLevel()
 	{
 		string output = StartAt(1, 100) + Play() + DieLate();
-		output += TestScene.Run("click RevivePopup.OnCloseButtonClicked", "wait 0.5");
+		output += TestScene.Run("wait 2", "click RevivePopup.OnCloseButtonClicked");
 		Assert.Equal("LevelFailed", Screen("state"));
 		Assert.Equal("", Screen("popups"));
 		Assert.Equal(100, CoinManager.Instance.TotalCoins);

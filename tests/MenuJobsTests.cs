@@ -11,17 +11,16 @@ public class MenuJobsTests
 		return TestScene.Start() + TestScene.Run("wait 1.1", "click HudView.OnMenuButtonClicked");
 	}
 
-	// Switching sound, music and vibration off saves each in PlayerPrefs, mutes the audio sources and updates the menu's toggles.
+	// Switching the menu's sound, music and vibration toggles off saves each in PlayerPrefs and mutes the audio sources.
 	[Fact]
 	public void SettingsTogglesAreSavedAndApplied()
 	{
-		string output = OpenMenu() + TestScene.Run("click MenuPopup.OnSoundToggle false", "click MenuPopup.OnMusicToggle false", "click MenuPopup.OnVibrationToggle false");
+		string output = OpenMenu() + TestScene.Run("click MenuPopup.mSoundToggle false", "click MenuPopup.mMusicToggle false", "click MenuPopup.mVibrationToggle false");
 		Assert.Equal(0, PlayerPrefs.GetInt("sound", 1));
 		Assert.Equal(0, PlayerPrefs.GetInt("music", 1));
 		Assert.Equal(0, PlayerPrefs.GetInt("vibration", 1));
 		Assert.Equal(0f, TestScene.Field<AudioSource>(AudioPlayer.Instance, "mSoundSource").volume);
 		Assert.Equal(0f, TestScene.Field<AudioSource>(AudioPlayer.Instance, "mMusicSource").volume);
-		Assert.False(TestScene.Field<Toggle>(SceneBuilder.Get<MenuPopup>(), "mVibrationToggle").isOn);
 		TestScene.AssertNoException(output);
 	}
 
@@ -88,7 +87,7 @@ public class MenuJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// The tutorial button opens the tutorial pages; each page's demo runner moves around its circle.
+	// The tutorial button opens the tutorial pages; each page's demo runner moves around its circle; a swipe left turns to the next page, not past the last, a swipe right to the one before.
 	[Fact]
 	public void TutorialPagesRun()
 	{
@@ -100,6 +99,9 @@ public class MenuJobsTests
 		output += TestScene.Run("wait 0.5");
 		Assert.Equal(3, runners.Length);
 		Assert.All(runners, r => Assert.NotEqual(before[System.Array.IndexOf(runners, r)], r.position));
+		Assert.Contains("page: 1/3\n", output);
+		Assert.Contains("page: 3/3\n", TestScene.Run("swipe left", "swipe left", "swipe left", "screen"));
+		Assert.Contains("page: 2/3\n", TestScene.Run("swipe right", "screen"));
 		TestScene.AssertNoException(output);
 	}
 }

@@ -105,7 +105,7 @@ public class PlatformJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// With the internet gone, sign-in fails (the login button stays) and a death past the revive threshold offers no video: the video button is off and pressing it ends the run.
+	// With the internet gone, sign-in fails (the login button stays) and a death past the revive threshold offers no video (the video button is off, a press on it refused), and the failure screen shows no native campaign.
 	[Fact]
 	public void OfflineOffersNoSignInAndNoVideoRevive()
 	{
@@ -120,9 +120,13 @@ public class PlatformJobsTests
 		Assert.Equal("state: InGame | popups: Revive", Stacks());
 		Assert.Contains("reviveOffered=rvNotAvailable", output);
 		Assert.False(TestScene.Field<Button>(SceneBuilder.Get<RevivePopup>(), "rvButton").interactable);
-		output += TestScene.Run("click RevivePopup.OnReviveButtonClicked", "wait 0.5");
+		output += TestScene.Run("click RevivePopup.OnReviveButtonClicked");
+		Assert.Contains("refused: RevivePopup.OnReviveButtonClicked", output);
+		Assert.Equal("state: InGame | popups: Revive", Stacks());
+		output += TestScene.Run("wait 5");
 		Assert.Equal("state: LevelFailed | popups: ", Stacks());
 		Assert.Equal(0, PlayerPrefs.GetInt("userRvCount"));
+		Assert.DoesNotContain("nativeCampaign show", output);
 		TestScene.AssertNoException(output);
 	}
 

@@ -4,7 +4,8 @@
 // at once and reports a completed view in the next frame. With no internet nothing is shown. The
 // game's music is paused (pauseGameMusicEvent true) while a location or the rewarded ad shows and
 // resumed (false) when it closes.
-// Banners and native campaigns print what is asked (a native campaign always shows).
+// Banners print what is asked; a native campaign prints what is asked and shows unless there is no
+// internet.
 using UnityEngine;
 
 namespace TabTale.Plugins.PSDK
@@ -95,6 +96,10 @@ namespace TabTale.Plugins.PSDK
 	{
 		public bool ShowLocation(string location, RectTransform videoRect, Camera guiCamera)
 		{
+			if (PsdkUtils.IsOffline())
+			{
+				return false;
+			}
 			PsdkUtils.Print("nativeCampaign show " + location);
 			return true;
 		}

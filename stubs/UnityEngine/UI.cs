@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.UI widgets (nothing is drawn or laid out; values are kept).
+// Stand-in for the Unity engine: UnityEngine.UI widgets (nothing is drawn or laid out; values are kept;
+// a scroll view moves its content with a drag).
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -74,11 +75,30 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ScrollRect : MonoBehaviour
+	/// <summary>
+	/// Moves its content, a child of the view, sideways with a drag (no inertia, no elasticity). The
+	/// horizontal normalized position is 0 with the content's left edge on the view's, 1 with its right
+	/// edge on the view's.
+	/// </summary>
+	public class ScrollRect : MonoBehaviour, EventSystems.IDragHandler
 	{
 		public RectTransform content { get; set; }
-		public float horizontalNormalizedPosition { get; set; }
 		public float verticalNormalizedPosition { get; set; }
+
+		public float horizontalNormalizedPosition
+		{
+			get { return (View.xMin - ContentMin) / HiddenWidth; }
+			set { content.localPosition += new Vector3(View.xMin - value * HiddenWidth - ContentMin, 0, 0); }
+		}
+
+		private Rect View { get { return ((RectTransform)transform).rect; } }
+		private float ContentMin { get { return content.localPosition.x + content.rect.xMin; } }
+		private float HiddenWidth { get { return content.rect.width - View.width; } }
+
+		public void OnDrag(EventSystems.PointerEventData eventData)
+		{
+			content.localPosition += new Vector3(eventData.delta.x, 0, 0);
+		}
 	}
 
 	public class GridLayoutGroup : MonoBehaviour
