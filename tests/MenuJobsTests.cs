@@ -100,8 +100,12 @@ public class MenuJobsTests
 		Assert.Equal(3, runners.Length);
 		Assert.All(runners, r => Assert.NotEqual(before[System.Array.IndexOf(runners, r)], r.position));
 		Assert.Contains("page: 1/3\n", output);
-		Assert.Contains("page: 3/3\n", TestScene.Run("swipe left", "swipe left", "swipe left", "screen"));
-		Assert.Contains("page: 2/3\n", TestScene.Run("swipe right", "screen"));
+		string swiped = TestScene.Run("swipe left", "swipe left", "swipe left", "screen");
+		Assert.Contains("page: 3/3\n", swiped);
+		output += swiped;
+		swiped = TestScene.Run("swipe right", "screen");
+		Assert.Contains("page: 2/3\n", swiped);
+		output += swiped;
 		TestScene.AssertNoException(output);
 	}
 }
