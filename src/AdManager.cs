@@ -15,6 +15,7 @@ public class AdManager : Singleton<AdManager>
     private BannerView mBannerView;
     private float mLoopTimer = 0;
     private bool mIsInitialized;
+    private bool mIsInitializing;
 
     public event Action OnSuccessfullyRequestedAds;
 
@@ -32,18 +33,18 @@ public class AdManager : Singleton<AdManager>
     // Update is called once per frame
     void Update()
     {
-        // Nothing starts until consent exists. Once the init callback has run, this check stops
-        // Update from calling Initialize again.
-        if (!ConsentManager.HasConsent() || mIsInitialized)
+        // Nothing starts until consent exists. Once initialization has started, this check stops
+        // Update from calling Initialize again while the callback is pending.
+        if (!ConsentManager.HasConsent() || mIsInitialized || mIsInitializing)
         {
             return;
         }
 
         mLoopTimer += Time.deltaTime;
-        // The timer is never reset and mIsInitialized is only set inside the callback, so after 3
-        // seconds of consent InitializeAds runs every frame until the callback fires.
+        // After 3 seconds of consent InitializeAds runs once.
         if(mLoopTimer >= 3f)
         {
+            mIsInitializing = true;
             InitializeAds();
         }
     }

@@ -91,6 +91,21 @@ public class AnalyticsController : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        ReviveEventDispatcher.OnRevivePointReached -= OnRevivePointRached;
+        UiEventDispatcher.OnClick -= OnUiButtonClick;
+        UiEventDispatcher.OnPopup -= OnUiPopupOpen;
+        RvService.OnRvImpression -= OnRvImpression;
+        RvService.OnRvWatch -= OnRvWatch;
+        GameStateManager.OnStateChanged -= OnGameStateChanged;
+        SkinState.OnSkinUnlocked -= OnSkinUnlocked;
+        StorePopup.OnStoreEntered -= OnStoreEntered;
+        StorePopup.OnStoreItemClicked -= OnStoreItemClicked;
+        StarterPackPopup.OnStarterPackEntered -= OnStarterPackEntered;
+        StarterPackPopup.OnStarterPackItemClicked -= OnStarterPackItemClicked;
+    }
+
     private void OnGameStateChanged(GameState mState)
     {
         if (mState == GameState.LevelSelection)

@@ -51,6 +51,9 @@ public class BackButtonHandler : MonoBehaviour
 
     void OnDestroy()
     {
+        PopupManager.Instance.OnPopupOpened -= OnPopupOpened;
+        PopupManager.Instance.OnAllPopupsClosed -= OnAllPopupsClosed;
+        GameStateManager.OnStateChanged -= OnGameStateChanged;
     }
 
     private void Update()

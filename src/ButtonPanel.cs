@@ -82,6 +82,14 @@ public class ButtonPanel : MonoBehaviour
   }
 
 
+  private void OnDestroy()
+  {
+    GameStateManager.OnStateChanged -= OnGameStateChanged;
+    SkinState.OnHasUnseenSkinsChanged -= OnHasUnseenSkinsChanged;
+    IapService.OnPurchaseComplete -= OnPurchaseComplete;
+  }
+
+
   /// <summary>
   /// UpdateView covers only the skin badge; the no-ads button updates only after a purchase.
   /// </summary>

@@ -28,7 +28,7 @@ public class CoinManager : MonoBehaviour {
         // Negative totals are clamped to 0, and each real change is written to PlayerPrefs before
         // listeners are told.
         set {
-            if (mTotalCoins == value) {
+            if (mTotalCoins == Mathf.Max(0, value)) {
                 return;
             }
 

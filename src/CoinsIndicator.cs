@@ -37,6 +37,14 @@ public class CoinsIndicator : MonoBehaviour
   }
 
 
+  private void OnDestroy()
+  {
+    mLevelColors.OnColorsChanged -= OnColorsChanged;
+    CoinManager.Instance.OnTotalCoinsChanged -= OnCoinsValueChanged;
+    GameStateManager.OnStateChanged -= OnStateChanged;
+  }
+
+
   private void OnStateChanged(GameState state)
   {
     // Hidden only on the level and skin selection screens.

@@ -21,6 +21,12 @@ public class DebugLevelSelector : MonoBehaviour
         PopupManager.Instance.OnPopupClosed += OnPopupClosed;
     }
 
+    private void OnDestroy()
+    {
+        PopupManager.Instance.OnPopupOpened -= OnPopupOpened;
+        PopupManager.Instance.OnPopupClosed -= OnPopupClosed;
+    }
+
     private void OnPopupOpened(Popup popup)
     {
         if (popup == Popup.AppMenu)

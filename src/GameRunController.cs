@@ -88,6 +88,8 @@ public class GameRunController : MonoBehaviour
     mInteractionPointNotifier.OnInteractionPointReached -= OnInteractionPointReached;
     mInteractionPointNotifier.OnUserInteractionCompleted -= OnUserInteractionCompleted;
     mScene.GetSystem<KillSystem>().OnPlayerKilled -= OnPlayerKilled;
+    PopupManager.Instance.OnPopupOpened -= OnPopupOpened;
+    PopupManager.Instance.OnAllPopupsClosed -= OnAllPopupsClosed;
   }
 
 

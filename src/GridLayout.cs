@@ -39,8 +39,8 @@ public class GridLayout : MonoBehaviour
 			var x = i % mColumnCount;
 			var y = i / mColumnCount;
 
-			// Both axes step by mButtonWidth, so rows are spaced by width, not by cellHeight.
-			child.anchoredPosition = new Vector2(x, -y) * mButtonWidth;
+			// Columns step by mButtonWidth and rows by cellHeight, the height of the cells.
+			child.anchoredPosition = new Vector2(x * mButtonWidth, -y * cellHeight);
 			child.sizeDelta = new Vector2(mButtonWidth, cellHeight);
 		}
 	}

@@ -21,6 +21,11 @@ public class HudView : MonoBehaviour
 		mLevelColors.OnColorsChanged += OnLevelColorsChanged;
 	}
 
+	private void OnDestroy()
+	{
+		mLevelColors.OnColorsChanged -= OnLevelColorsChanged;
+	}
+
 	private void OnLevelColorsChanged()
 	{
 		// Uses a fixed colour whatever the level colours are; the event only sets when it is

@@ -11,6 +11,11 @@ public class InAppPurchaseHandler : MonoBehaviour
         IapService.OnPurchaseComplete += OnPurchaseComplete;    
     }
 
+    private void OnDestroy()
+    {
+        IapService.OnPurchaseComplete -= OnPurchaseComplete;
+    }
+
     private void OnPurchaseComplete(IapItem item)
     {
         switch (item)

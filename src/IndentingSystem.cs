@@ -60,6 +60,7 @@ public class IndentingSystem : Processor {
 			var entityType = mIndentComponent.mEntityTypes[indentIndex.Id];
 
 			var retry = false;
+			var indented = false;
 			// Moving an entity can push it next to another processed entity, so the whole list is
 			// checked again until one pass changes nothing.
 			while (retry == false) {
@@ -77,13 +78,16 @@ public class IndentingSystem : Processor {
 					if (angleDifference < minIndent || Mathf.Abs(angleDifference - 2 * Mathf.PI) < minIndent) {
 						entityAngle = (processedAngle + indent * sign).Wrap(2 * Mathf.PI);
 						retry = false;
+						indented = true;
 					}
 				}
 			}
 			
-			// The stored angle is pulled back by a third of the indent toward the neighbour. Only
-			// the search itself uses the full indent.
-			mPositionComponent.mPositions[positionIndex.Id].x = entityAngle - sign * indent / 3;
+			// A moved entity's stored angle is pulled back by a third of the indent toward the
+			// neighbour. Only the search itself uses the full indent.
+			if (indented) {
+				mPositionComponent.mPositions[positionIndex.Id].x = (entityAngle - sign * indent / 3).Wrap(2 * Mathf.PI);
+			}
 			mProcessedEntities.Add(entity);
 		}
 	}

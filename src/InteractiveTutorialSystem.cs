@@ -120,7 +120,7 @@ public class InteractiveTutorialSystem : Processor
             mJumpComponent.mJumpInfo[jumpIndex.Id] |= JumpInfo.IsRequested;
 
             float deactivationPosition = mInteractiveTutorialComponent.mInputDeactivationPosition[tutorialIndex.Id];
-            float angularDistanceSigned = GetPlayerPosition().x - deactivationPosition;
+            float angularDistanceSigned = RunAround.Utils.Math.Wrap(GetPlayerPosition().x - deactivationPosition + Mathf.PI, 2.0f * Mathf.PI) - Mathf.PI;
             // The wrapped difference counts as passed only within half a turn ahead of the
             // deactivation point. For example, with the point at 0.1 and the player at 0.05, the
             // difference is -0.05 and input stays active.

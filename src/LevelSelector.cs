@@ -39,6 +39,13 @@ public class LevelSelector : MonoBehaviour
         mGridLayout.BringElementIntoFocus(ProfileState.CurrentLevel);
     }
 
+    private void OnDestroy()
+    {
+        GameStateManager.OnStateChanged -= OnGameStateChanged;
+        ProfileState.OnCurrentLevelChanged -= OnCurrentLevelChanged;
+        ProfileState.OnBestLevelChanged -= OnBestLevelChanged;
+    }
+
     private void CreateLevelButtons()
     {
         int levelCount = LevelData.Instance.LevelCount;

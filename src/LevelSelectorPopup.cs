@@ -73,6 +73,11 @@ public class LevelSelectorPopup : MonoBehaviour
 	{
 		ProfileState.OnCurrentLevelChanged -= OnCurrentLevelChanged;
 		ProfileState.OnBestLevelChanged -= OnBestLevelChanged;
+		// The material copies made for the buttons go with the popup.
+		foreach (RectTransform buttonCell in mButtonCells)
+		{
+			Destroy(buttonCell.Find("Holder/LevelButton").GetComponent<Image>().material);
+		}
 	}
 
 	private int GetRowCount()
@@ -101,7 +106,7 @@ public class LevelSelectorPopup : MonoBehaviour
 			int column = i % COLUMN_COUNT;
 			int row = i / COLUMN_COUNT;
 
-			rectTransform.anchoredPosition = new Vector2(column, -row) * BUTTON_WIDTH;
+			rectTransform.anchoredPosition = new Vector2(column * BUTTON_WIDTH, -row * mButtonCellHeight);
 
 			Image imageComponent = rectTransform.Find("Holder/LevelButton").transform.GetComponent<Image>();
 			// Each button gets its own material copy so that recolouring one level does not

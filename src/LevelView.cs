@@ -92,6 +92,7 @@ public class LevelView : MonoBehaviour
 
     private void OnDestroy()
     {
+        mLevelColors.OnColorsChanged -= OnLevelColorsChanged;
         mLevelProgress.OnProgress -= OnLevelProgress;
         mLevelProgress.OnReset -= OnLevelReset;
         mLevelProgress.OnComplete -= OnLevelComplete;

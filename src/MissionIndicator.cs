@@ -28,12 +28,13 @@ public class MissionIndicator : MonoBehaviour {
         }
 
         MissionStatus mMissionStatus = MissionState.Instance.GetMissionStatus(activeMissionId.Value);
-        // Before unlocking only the announcement is shown; from unlocking on, the progress popup.
+        // Before unlocking only the announcement is shown; from unlocking on, the progress popup,
+        // which also awards a completed mission's prize.
         if (mMissionStatus == MissionStatus.ReadyToAnnounce || mMissionStatus == MissionStatus.Announced)
         {
             MissionAnnouncementPopup.ShowIfMissionIsActive(PopupOpenMode.Click);
         }
-        else if (mMissionStatus == MissionStatus.ReadyToUnlock || mMissionStatus == MissionStatus.Unlocked)
+        else if (mMissionStatus == MissionStatus.ReadyToUnlock || mMissionStatus == MissionStatus.Unlocked || mMissionStatus == MissionStatus.ReadyToAwardPrice)
         {
             MissionProgressPopup.ShowIfMissionIsActive(PopupOpenMode.Click);
         }
@@ -45,6 +46,12 @@ public class MissionIndicator : MonoBehaviour {
         GameStateManager.OnStateChanged += OnGameStateChanged;
 
         UpdateView();
+    }
+
+    private void OnDestroy()
+    {
+        MissionState.OnActiveMissionChanged -= OnCurrentMissionChanged;
+        GameStateManager.OnStateChanged -= OnGameStateChanged;
     }
 
     private void OnCurrentMissionChanged()

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 [Serializable]
 internal class MissionData {
-    public List<MissionEntry> entries;
+    public List<MissionEntry> entries = new List<MissionEntry>();
 }
 
 [Serializable]
@@ -238,7 +238,7 @@ public class MissionState : MonoBehaviour {
     {
         smInstance = this;
 
-        // An empty object when nothing is stored, so entries may be null on a first run.
+        // An empty object when nothing is stored, so entries keep their empty list on a first run.
         mMissionData = JsonUtility.FromJson<MissionData>(PlayerPrefs.GetString(MISSION_STATE_KEY, "{}"));
         try
         {

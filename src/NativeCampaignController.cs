@@ -20,6 +20,13 @@ public class NativeCampaignController : MonoBehaviour {
         PopupManager.Instance.OnPopupClosed += OnPopupClosed;
     }
 
+    private void OnDestroy()
+    {
+        GameStateManager.OnStateChanged -= OnGameStateChanged;
+        PopupManager.Instance.OnPopupOpened -= OnPopupOpened;
+        PopupManager.Instance.OnPopupClosed -= OnPopupClosed;
+    }
+
     private void OnGameStateChanged(GameState state)
     {
         if (state == GameState.LevelFailed)

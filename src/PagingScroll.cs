@@ -64,9 +64,9 @@ public class PagingScroll : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             pageIndex = Mathf.Max(pageIndex - 1, 0);
         }
 
-        // Target as a normalized position: with 4 pages, page 2 maps to 2/3. A single page divides
-        // by zero here.
-        mSnapTargetPosition = (float) pageIndex / (float) ( GetPageCount() - 1);
+        // Target as a normalized position: with 4 pages, page 2 maps to 2/3. A single page stays
+        // at 0.
+        mSnapTargetPosition = GetPageCount() > 1 ? (float) pageIndex / (float) ( GetPageCount() - 1) : 0.0f;
         CurrentPage = pageIndex;
     }
 

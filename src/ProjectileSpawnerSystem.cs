@@ -89,6 +89,6 @@ public class ProjectileSpawnerSystem : Processor {
 	}
 
     private float GetProjectileHalfheight() {
-        return mFactory.Prefabs.Entities[(int)EntityType.Projectile].GetComponent<SpriteRenderer>().sprite.bounds.extents.y * 0.5f;
+        return mFactory.Prefabs.Entities[(int)EntityType.Projectile].GetComponent<SpriteRenderer>().sprite.bounds.extents.y;
     }
 }

@@ -26,12 +26,14 @@ class PsdkInterstitialService : InterstitialService {
   }
 
   private void NotifyInterstitialCompletion() {
-    if (mCallback != null) {
-      mCallback.Invoke();
-    }
-    // Cleared so a later close event for the same location does nothing.
+    InterstitialCallback callback = mCallback;
+    // Cleared before the callback runs, so a later close event for the same location does nothing
+    // and a request made from the callback keeps its own location and callback.
     mLocation = string.Empty;
     mCallback = null;
+    if (callback != null) {
+      callback.Invoke();
+    }
   }
 
   private void OnLocationClosed(string location, long attributes) {

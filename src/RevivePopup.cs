@@ -133,6 +133,12 @@ public class RevivePopup : MonoBehaviour
         RvService.OnRvAvailabilityChanged += OnRvAvailabilityChanged;
     }
 
+    private void OnDestroy()
+    {
+        RvService.OnRvAvailabilityChanged -= OnRvAvailabilityChanged;
+        PopupManager.Instance.OnPopupClosed -= OnPopupClosed;
+    }
+
     private void OnRvAvailabilityChanged()
     {
         UpdateRvButton();

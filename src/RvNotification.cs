@@ -12,6 +12,13 @@ public class RvNotification : MonoBehaviour
         GameStateManager.OnStateChanged += OnGameStateChanged;
     }
 
+    private void OnDestroy()
+    {
+        GameStateManager.OnStateChanged -= OnGameStateChanged;
+        RvService.OnRvAvailabilityChanged -= UpdateView;
+        RvService.OnRemainingRvCountChanged -= UpdateView;
+    }
+
     private void Start()
     {
         RvService.OnRvAvailabilityChanged += UpdateView;

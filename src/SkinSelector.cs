@@ -37,6 +37,13 @@ public class SkinSelector : MonoBehaviour
 		GameStateManager.OnStateChanged += OnGameStateChanged;
 	}
 
+	void OnDestroy()
+	{
+		GameStateManager.OnStateChanged -= OnGameStateChanged;
+		SkinState.OnSkinUnlocked -= OnSkinUnlocked;
+		SkinState.OnCurrentSkinChanged -= OnCurrentSkinChanged;
+	}
+
 	void OnEnable()
 	{
 		// Grid positions follow SKIN_ORDER, not the enum value, so the current skin has to be

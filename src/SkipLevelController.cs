@@ -73,6 +73,11 @@ public class SkipLevelController : MonoBehaviour
 		ProfileState.OnBestLevelChanged += OnBestLevelChanged;
 	}
 
+	void OnDestroy()
+	{
+		ProfileState.OnBestLevelChanged -= OnBestLevelChanged;
+	}
+
 	void OnLevelStarted(LevelMode levelMode, ChallengeType challengeType)
 	{
 		mCurrentChallengeType = challengeType;

@@ -31,6 +31,10 @@ public class StarterPack : MonoBehaviour
 		gameRunController.OnLevelSuccessful += OnLevelSuccessful;
 		IapService.OnPurchaseComplete += OnPurchaseComplete;
 	}
+	void OnDestroy()
+	{
+		IapService.OnPurchaseComplete -= OnPurchaseComplete;
+	}
 
 	public static bool ShouldShowNotification()
 	{

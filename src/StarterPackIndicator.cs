@@ -23,6 +23,12 @@ public class StarterPackIndicator : MonoBehaviour
 		UpdateView();
 	}
 
+	void OnDestroy()
+	{
+		StarterPack.OnActiveStateChanged -= OnActiveStateChanged;
+		GameStateManager.OnStateChanged -= OnGameStateChanged;
+	}
+
 	void OnActiveStateChanged()
 	{
 		UpdateView();

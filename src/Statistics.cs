@@ -286,8 +286,9 @@ public class Statistics : MonoBehaviour {
 
     private void OnLevelSuccessful(ChallengeType challengeType, int levelIndex) {
         // Only progression levels count toward today's passes, but rebound and teleport totals are
-        // still saved at the end of any successful run; here they are skipped.
+        // still saved at the end of any successful run.
         if (challengeType != ChallengeType.Progression) {
+            SavePostGameRunDataAndNotifyChanges();
             return; // Not significant
         }
 

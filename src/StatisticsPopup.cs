@@ -21,9 +21,8 @@ public class StatisticsPopup : MonoBehaviour
 
     private void UpdateText(LevelStatisticsEntry statistics)
     {
-        // Fraction becomes percent rounded to whole numbers: 0.1234 gives 12. The lower-precision
-        // branches of FormatPercentage show only trailing zeros.
-        mPercentageOfPlayers.text = string.Format(PLAYER_PERCENTAGE_TEXT, FormatPercentage(Mathf.Round(statistics.PlayerPercentage * 100.0f)));
+        // Fraction becomes percent: 0.1234 gives 12.34, which FormatPercentage shows as 12%.
+        mPercentageOfPlayers.text = string.Format(PLAYER_PERCENTAGE_TEXT, FormatPercentage(statistics.PlayerPercentage * 100.0f));
         mAverageAttempts.text = string.Format(AVERAGE_ATTEMPTS_TEXT, FormatValue(statistics.AverageAttempts));
     }
 

@@ -111,8 +111,7 @@ public class StorePopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Handlers are added here once per instance; OnDestroy removes none, so the static events keep
-    /// referencing this object after it is destroyed.
+    /// Handlers are added here once per instance and removed in OnDestroy.
     /// </summary>
     private void Awake()
     {
@@ -124,6 +123,10 @@ public class StorePopup : MonoBehaviour
 
     private void OnDestroy()
     {
+        IapService.OnPurchaseComplete -= OnPurchaseComplete;
+        CoinManager.Instance.OnTotalCoinsChanged -= OnTotalCoinsChanged;
+        RvService.OnRemainingRvCountChanged -= OnRemainingRvCountChanged;
+        RvService.OnRvAvailabilityChanged -= OnRvAvailabilityChanged;
     }
 
     private void Close()

@@ -115,6 +115,15 @@ public class TutorialController : MonoBehaviour
         mScene.GetEntityManager().DestroyAllEntities();
     }
 
+    private void OnDestroy()
+    {
+        // The tutorial system leaves the game's state event, and the offscreen textures made in
+        // Awake are released with this controller.
+        mScene.GetSystem<TutorialSystem>().OnDestroy();
+        Destroy(mLevelShapeOffscreenTexture);
+        Destroy(mCompleteOffscreenTexture);
+    }
+
     private Vector2 GetRequiredOffscreenTextureSize()
     {
         Rect rect = GetComponent<RectTransform>().rect;

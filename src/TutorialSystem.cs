@@ -32,6 +32,11 @@ public class TutorialSystem : Processor
         GameStateManager.OnStateChanged += OnGameStateChanged;
     }
 
+    public override void OnDestroy()
+    {
+        GameStateManager.OnStateChanged -= OnGameStateChanged;
+    }
+
     public override void RunFrame()
     {
         ProcessJump();

@@ -28,6 +28,41 @@ public class EntityTests
 		return entity;
 	}
 
+	private static Entity Indented(Scene scene, EntityType type, float angle)
+	{
+		Entity entity = EntityUtils.CreateEntityWithComponents(scene, typeof(PositionComponent), typeof(IndentComponent));
+		PositionComponent positions = scene.GetComponent<PositionComponent>();
+		positions.mPositions[positions.GetComponentIndex(entity).Id] = new Vector2(angle, 1f);
+		IndentComponent indents = scene.GetComponent<IndentComponent>();
+		indents.mEntityTypes[indents.GetComponentIndex(entity).Id] = type;
+		return entity;
+	}
+
+	// A teleport exit too close to a triangle moves ahead of it (clockwise runner), pulled back by a third of the indent and stored within one turn; a triangle far from every exit keeps its angle.
+	[Fact]
+	public void IndentingMovesOnlyWhatIsTooCloseToAnExit()
+	{
+		EngineLoop.Reset();
+		Scene scene = new Scene();
+		scene.AddComponent<PositionComponent>(new PositionComponent(scene));
+		scene.AddComponent<IndentComponent>(new IndentComponent(scene));
+		scene.AddComponent<PlayerComponent>(new PlayerComponent(scene));
+		scene.AddSystem<IndentingSystem>(new IndentingSystem(scene));
+		PositionComponent positions = scene.GetComponent<PositionComponent>();
+		Entity player = EntityUtils.CreateEntityWithComponents(scene, typeof(PositionComponent), typeof(PlayerComponent));
+		positions.mTransforms[positions.GetComponentIndex(player).Id] = new GameObject("player").transform;
+		Entity triangle = Indented(scene, EntityType.Triangle, 6.0f);
+		Entity exit = Indented(scene, EntityType.TeleportExit, 6.1f);
+		Entity far = Indented(scene, EntityType.Triangle, 3.0f);
+
+		scene.RunFrame();
+
+		float indent = Mathf.PI / 8f + Mathf.Deg2Rad;
+		Assert.Equal(6.0f, positions.mPositions[positions.GetComponentIndex(triangle).Id].x);
+		Assert.Equal(6.0f + indent * 2 / 3, positions.mPositions[positions.GetComponentIndex(exit).Id].x, 4);
+		Assert.Equal(3.0f, positions.mPositions[positions.GetComponentIndex(far).Id].x);
+	}
+
 	// Growable managers keep earlier slots when they grow; a destroyed entity leaves every manager and the last component takes its slot with its data.
 	[Fact]
 	public void DestroyedEntityLeavesEveryManagerAndLastComponentTakesItsSlot()

@@ -1,3 +1,8 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using TabTale.Plugins.PSDK;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -27,6 +32,33 @@ public class HostJobsTests
 		Assert.Contains("refused: PostGameRunScreen.OnStatisticsButtonClicked", output);
 		Assert.Equal("LevelFailed", GameplayJobsTests.Screen("state"));
 		Assert.Equal("", GameplayJobsTests.Screen("popups"));
+		TestScene.AssertNoException(output);
+	}
+
+	// Behaviours destroyed as a scene reload destroys them (all but AppInit, the scene's root, each popup opened once) leave no handler on the events that outlast them: the static ones, the SDK's, the popup manager's, the coins' and the level colours'; nor does a destroyed tutorial page's system.
+	[Fact]
+	public void DestroyedBehavioursLeaveNoHandlerBehind()
+	{
+		string output = TestScene.Start() + TestScene.Run("wait 1.1", "click TitleScreen.OnLevelSelectButtonClick", "click LevelSelector.OnCloseButtonClicked",
+			"click ButtonPanel.OnSkinButtonClicked", "click SkinSelector.OnCloseButtonClicked");
+		foreach (Popup popup in Enum.GetValues(typeof(Popup)))
+		{
+			PopupManager.Instance.OpenPopup(popup);
+			PopupManager.Instance.ClosePopup();
+		}
+		object[] lasting = { PopupManager.Instance, CoinManager.Instance, PsdkEventSystem.Instance, TestScene.Scene.GetObject<LevelColors>() };
+		TutorialSystem rootTutorial = TestScene.Scene.GetSystem<TutorialSystem>();
+		foreach (Component behaviour in SceneBuilder.FindAll(typeof(MonoBehaviour)).Where(b => !(b is AppInit)))
+		{
+			UnityEngine.Object.Destroy(behaviour);
+		}
+		output += TestScene.Run("wait 0.1");
+
+		object[] handlers = typeof(AppInit).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Select(f => f.GetValue(null)))
+			.Concat(lasting.SelectMany(o => o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Select(f => f.GetValue(o))))
+			.OfType<Delegate>().SelectMany(d => d.GetInvocationList()).Select(d => d.Target).ToArray();
+		Assert.DoesNotContain(handlers, t => (t is UnityEngine.Object o && o == null) || (t is TutorialSystem && t != rootTutorial));
 		TestScene.AssertNoException(output);
 	}
 

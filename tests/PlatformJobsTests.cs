@@ -150,6 +150,22 @@ public class PlatformJobsTests
 		TestScene.AssertNoException(output);
 	}
 
+	// An interstitial asked for from the callback of one that had no ad (offline, the callback runs at once) shows once the internet is back, and its close reaches its own callback.
+	[Fact]
+	public void InterstitialAskedFromACallbackReportsItsClose()
+	{
+		string output = TestScene.Start(online: false) + TestScene.Run("wait 2");
+		bool closed = false;
+		InterstitialService.Instance.ShowInterstitial("fail", () =>
+		{
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			InterstitialService.Instance.ShowInterstitial("preLevel", () => closed = true);
+		});
+		output += TestScene.Run("wait 0.1");
+		Assert.True(closed);
+		TestScene.AssertNoException(output);
+	}
+
 	// With GAME_ENGAGEMENT_GROUP=B the engagement answer puts a fresh player in group B: saved, logged with the answer's variant, and winning level 7 activates no mission.
 	[Fact]
 	public void EngagementGroupSettingChoosesTheMissionGroup()

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -8,13 +9,19 @@ using Xunit;
 /// </summary>
 public class ProgressionJobsTests
 {
-	// The level map opens from the title with a cell for each of the 140 levels; a locked level is refused, an unlocked one becomes current and is played on the next tap.
+	// The level map opens from the title with a cell for each of the 140 levels, four to a row, rows a cell's height apart (a 1000-high view shows 4.5 rows); a locked level is refused, an unlocked one becomes current and is played on the next tap.
 	[Fact]
 	public void LevelSelectionStartsAnUnlockedLevel()
 	{
-		string output = GameplayJobsTests.StartAt(3) + TestScene.Run("wait 1", "click TitleScreen.OnLevelSelectButtonClick");
+		string output = GameplayJobsTests.StartAt(3);
+		GridLayout layout = TestScene.Field<GridLayout>(SceneBuilder.Get<LevelSelector>(), "mGridLayout");
+		((RectTransform)TestScene.Field<ScrollRect>(layout, "mScrollView").transform).sizeDelta = new Vector2(800, 1000);
+		output += TestScene.Run("wait 1", "click TitleScreen.OnLevelSelectButtonClick");
 		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
-		Assert.Equal(140, TestScene.Field<RectTransform[]>(SceneBuilder.Get<LevelSelector>(), "mButtonCells").Length);
+		RectTransform[] cells = TestScene.Field<RectTransform[]>(SceneBuilder.Get<LevelSelector>(), "mButtonCells");
+		Assert.Equal(140, cells.Length);
+		Assert.Equal(1000f / 4.5f, TestScene.Field<GridLayoutGroup>(layout, "mGrid").cellSize.y, 3);
+		Assert.Equal(new Vector2(200, -1000f / 4.5f), cells[5].anchoredPosition);
 		output += TestScene.Run("click LevelSelector.OnLevelButtonClicked 4");
 		Assert.Equal("Title > LevelSelection", GameplayJobsTests.Screen("state"));
 		Assert.Equal(3, ProfileState.CurrentLevel);
@@ -69,6 +76,24 @@ public class ProgressionJobsTests
 		output += TestScene.Run("click MissionProgressPopup.OnOpenChestButtonClicked", "wait 1");
 		Assert.True(SkinState.IsSkinUnlocked(Skin.Astronaut));
 		Assert.Equal(7, ProfileState.CurrentLevel);
+		TestScene.AssertNoException(output);
+	}
+
+	// A finished mission whose chest was left unclaimed (the app closed before its popup) is reached from the title's mission indicator, which opens the chest popup.
+	[Fact]
+	public void UnclaimedMissionChestOpensFromTheIndicator()
+	{
+		string prefs = TestScene.NewPrefsFile();
+		PlayerPrefs.FilePath = prefs;
+		PlayerPrefs.SetString("missionState", "{\"entries\":[{\"missionId\":\"HarmlessSpree\",\"missionStatus\":" + (int)MissionStatus.ReadyToAwardPrice + "}]}");
+		PlayerPrefs.SetString("activeMissionId", "HarmlessSpree");
+		PlayerPrefs.SetString("timeWhenMissionEnds", DateTime.Now.AddHours(1).ToString());
+		PlayerPrefs.SetInt("harmlessSpreeMissionIndex", 10);
+		PlayerPrefs.SetInt("harmlessSpreeProgress", 4);
+		string output = GameplayJobsTests.StartAt(6, 5, prefs) + TestScene.Run("wait 1.1", "click MissionIndicator.OnClick");
+		Assert.Equal("MissionProgress", GameplayJobsTests.Screen("popups"));
+		output += TestScene.Run("click MissionProgressPopup.OnOpenChestButtonClicked", "wait 1");
+		Assert.True(SkinState.IsSkinUnlocked(Skin.Astronaut));
 		TestScene.AssertNoException(output);
 	}
 
