@@ -77,6 +77,17 @@ public class Scene
 	}
 
 	/// <summary>
+	/// Lets every system unsubscribe from the events it subscribed to, when the scene is torn down.
+	/// </summary>
+	public void OnDestroy()
+	{
+		foreach (Processor system in mOrderedSystems)
+		{
+			system.OnDestroy();
+		}
+	}
+
+	/// <summary>
 	/// Gives default(T) when nothing was added under T.
 	/// </summary>
 	private static T Find<T>(Dictionary<Type, object> entries)

@@ -117,9 +117,9 @@ public class TutorialController : MonoBehaviour
 
     private void OnDestroy()
     {
-        // The tutorial system leaves the game's state event, and the offscreen textures made in
-        // Awake are released with this controller.
-        mScene.GetSystem<TutorialSystem>().OnDestroy();
+        // The scene's systems leave the game's events, and the offscreen textures made in Awake
+        // are released with this controller.
+        mScene.OnDestroy();
         Destroy(mLevelShapeOffscreenTexture);
         Destroy(mCompleteOffscreenTexture);
     }

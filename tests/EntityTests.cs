@@ -18,11 +18,18 @@ public class EntityTests
 		return scene;
 	}
 
-	private static Entity Runner(Scene scene, float angle, float velocity)
+	/// <summary>An entity at the angle, on the rim of the unit circle, with a position and the given component.</summary>
+	private static Entity Placed(Scene scene, float angle, System.Type component)
 	{
-		Entity entity = EntityUtils.CreateEntityWithComponents(scene, typeof(PositionComponent), typeof(MovementComponent));
+		Entity entity = EntityUtils.CreateEntityWithComponents(scene, typeof(PositionComponent), component);
 		PositionComponent positions = scene.GetComponent<PositionComponent>();
 		positions.mPositions[positions.GetComponentIndex(entity).Id] = new Vector2(angle, 1f);
+		return entity;
+	}
+
+	private static Entity Runner(Scene scene, float angle, float velocity)
+	{
+		Entity entity = Placed(scene, angle, typeof(MovementComponent));
 		MovementComponent movements = scene.GetComponent<MovementComponent>();
 		movements.mPerimeterVelocities[movements.GetComponentIndex(entity).Id] = velocity;
 		return entity;
@@ -30,9 +37,7 @@ public class EntityTests
 
 	private static Entity Indented(Scene scene, EntityType type, float angle)
 	{
-		Entity entity = EntityUtils.CreateEntityWithComponents(scene, typeof(PositionComponent), typeof(IndentComponent));
-		PositionComponent positions = scene.GetComponent<PositionComponent>();
-		positions.mPositions[positions.GetComponentIndex(entity).Id] = new Vector2(angle, 1f);
+		Entity entity = Placed(scene, angle, typeof(IndentComponent));
 		IndentComponent indents = scene.GetComponent<IndentComponent>();
 		indents.mEntityTypes[indents.GetComponentIndex(entity).Id] = type;
 		return entity;
