@@ -27,14 +27,14 @@ public class MissionIndicator : MonoBehaviour {
             return;
         }
 
-        MissionStatus mMissionStatus = MissionState.Instance.GetMissionStatus(activeMissionId.Value);
+        MissionStatus missionStatus = MissionState.Instance.GetMissionStatus(activeMissionId.Value);
         // Before unlocking only the announcement is shown; from unlocking on, the progress popup,
         // which also awards a completed mission's prize.
-        if (mMissionStatus == MissionStatus.ReadyToAnnounce || mMissionStatus == MissionStatus.Announced)
+        if (missionStatus == MissionStatus.ReadyToAnnounce || missionStatus == MissionStatus.Announced)
         {
             MissionAnnouncementPopup.ShowIfMissionIsActive(PopupOpenMode.Click);
         }
-        else if (mMissionStatus == MissionStatus.ReadyToUnlock || mMissionStatus == MissionStatus.Unlocked || mMissionStatus == MissionStatus.ReadyToAwardPrice)
+        else if (missionStatus == MissionStatus.ReadyToUnlock || missionStatus == MissionStatus.Unlocked || missionStatus == MissionStatus.ReadyToAwardPrice)
         {
             MissionProgressPopup.ShowIfMissionIsActive(PopupOpenMode.Click);
         }
@@ -75,8 +75,8 @@ public class MissionIndicator : MonoBehaviour {
 
         if (activeMissionId.HasValue)
         {
-            MissionStatus mMissionStatus = MissionState.Instance.GetMissionStatus(activeMissionId.Value);
-            if (mMissionStatus == MissionStatus.ReadyToAnnounce || mMissionStatus == MissionStatus.Announced)
+            MissionStatus missionStatus = MissionState.Instance.GetMissionStatus(activeMissionId.Value);
+            if (missionStatus == MissionStatus.ReadyToAnnounce || missionStatus == MissionStatus.Announced)
             {
                 mImage.sprite = mImageAnnounced;
             }

@@ -23,13 +23,13 @@ public class PopupManager : MonoBehaviour
         }
 
         mPopupStack.Add(popup);
-        Popup secondTopPopup = Top();
+        Popup newTopPopup = Top();
         // mPopups is indexed by the Popup enum value, so its inspector order must match the enum.
-        GameObject gameObject = mPopups[(int) secondTopPopup];
-        gameObject.SetActive(true);
+        GameObject popupObject = mPopups[(int) newTopPopup];
+        popupObject.SetActive(true);
 
         // Find a component in the game object that has OnPopupOpened method and notify it
-        MonoBehaviour[] components = gameObject.GetComponents<MonoBehaviour>();
+        MonoBehaviour[] components = popupObject.GetComponents<MonoBehaviour>();
         foreach (MonoBehaviour component in components)
         {
             System.Reflection.MethodInfo onPopupOpened = component.GetType().GetMethod("OnPopupOpened");
@@ -72,17 +72,17 @@ public class PopupManager : MonoBehaviour
     public void ClosePopupDueToBackButton()
     {
         Popup topPopup = Top();
-        GameObject gameObject = mPopups[(int) topPopup];
+        GameObject popupObject = mPopups[(int) topPopup];
 
         // Find a component in the game object that has OnHardwareBackButtonClicked method and notify it
         System.Boolean closePopup = true;
-        MonoBehaviour[] components = gameObject.GetComponents<MonoBehaviour>();
+        MonoBehaviour[] components = popupObject.GetComponents<MonoBehaviour>();
         foreach (MonoBehaviour component in components)
         {
-            System.Reflection.MethodInfo onhardwareBackButtonClicked = component.GetType().GetMethod("OnHardwareBackButtonClicked");
-            if (onhardwareBackButtonClicked != null)
+            System.Reflection.MethodInfo onHardwareBackButtonClicked = component.GetType().GetMethod("OnHardwareBackButtonClicked");
+            if (onHardwareBackButtonClicked != null)
             {
-                System.Object result = onhardwareBackButtonClicked.Invoke(component, null);
+                System.Object result = onHardwareBackButtonClicked.Invoke(component, null);
                 try
                 {
                     closePopup = (System.Boolean)result;

@@ -207,7 +207,7 @@ public class PostGameRunScreen : MonoBehaviour
         SetPlayerPosition(mPlayer.transform);
     }
 
-    private void SetPlayerPosition(Transform transform)
+    private void SetPlayerPosition(Transform playerTransform)
     {
         Vector2 canvasSize = mCanvas.GetComponent<RectTransform>().rect.size;
         RectTransform circleRectTransform = mCircle.GetComponent<RectTransform>();
@@ -215,7 +215,7 @@ public class PostGameRunScreen : MonoBehaviour
         // Radius from the smaller of the circle's anchored width and height; the player sits on
         // the circle's bottom edge, at z -1 to draw in front.
         float circleRadius = Mathf.Min(circleSize.x * canvasSize.x, circleSize.y * canvasSize.y) * 0.5f;
-        transform.localPosition = new Vector3(0.0f, -circleRadius, -1.0f);
+        playerTransform.localPosition = new Vector3(0.0f, -circleRadius, -1.0f);
     }
 
     private void StartWinAnimation()

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SafeArea : MonoBehaviour {
   private void Awake() {
-    var transform = GetComponent<RectTransform>();
+    var rectTransform = GetComponent<RectTransform>();
     var safeArea = Screen.safeArea;
 
     // Bug with the editor when it is launched in fullscreen mode.
@@ -11,7 +11,7 @@ public class SafeArea : MonoBehaviour {
     }
 
     // Anchors are fractions of the screen, e.g. xMin 44 on a width of 1125 gives about 0.039.
-    transform.anchorMin = new Vector2(safeArea.xMin / Screen.width, safeArea.yMin / Screen.height);
-    transform.anchorMax = new Vector2(safeArea.xMax / Screen.width, safeArea.yMax / Screen.height);
+    rectTransform.anchorMin = new Vector2(safeArea.xMin / Screen.width, safeArea.yMin / Screen.height);
+    rectTransform.anchorMax = new Vector2(safeArea.xMax / Screen.width, safeArea.yMax / Screen.height);
   }
 }

@@ -6,9 +6,9 @@ public class StarterPackNotificationController : NotificationController
 
 	public bool Show(Action callback)
 	{
-		bool offerSkip = StarterPack.ShouldShowNotification();
+		bool shouldShow = StarterPack.ShouldShowNotification();
 
-		if (offerSkip)
+		if (shouldShow)
 		{
 			mCallback = callback;
 			// Remove-then-add keeps exactly one handler across repeated Show calls.
@@ -18,7 +18,7 @@ public class StarterPackNotificationController : NotificationController
 		    StarterPackPopup.Show(PopupOpenMode.Auto);
 		}
 
-		return offerSkip;
+		return shouldShow;
 	}
 
 	private void OnPopupClosed(Popup popup)

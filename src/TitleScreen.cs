@@ -136,10 +136,10 @@ public class TitleScreen : MonoBehaviour
         mLevelShape.SetRadius(0.5f);
 
         // 3.53429174 radians is 202.5 degrees, the starting angle of the demo player.
-        Entity pivot = mFactory.CreateTutorialPlayer(3.53429174f, new Vector2(0.1f, 0.1f));
+        Entity player = mFactory.CreateTutorialPlayer(3.53429174f, new Vector2(0.1f, 0.1f));
 
         TutorialInputComponent tutorialInputComponent = mScene.GetComponent<TutorialInputComponent>();
-        ComponentManager<TutorialInputComponent>.Index tutorialInputComponentIndex = tutorialInputComponent.CreateComponent(pivot);
+        ComponentManager<TutorialInputComponent>.Index tutorialInputComponentIndex = tutorialInputComponent.CreateComponent(player);
         // Scripted jumps: one starting between 300 and 310 degrees, another between 20 and 43, in
         // radians via degrees/180*PI.
         tutorialInputComponent.mJumpRanges[tutorialInputComponentIndex.Id] = new List<TutorialInputComponent.JumpRange>
@@ -151,14 +151,14 @@ public class TitleScreen : MonoBehaviour
         mFactory.CreateTutorialObstacle(0.78539819f, new Vector2(0.25f, 0.25f));//at 45 degrees
 
         PhysicsComponent physicsComponent = mScene.GetComponent<PhysicsComponent>();
-        ComponentManager<PhysicsComponent>.Index index = physicsComponent.GetComponentIndex(pivot);
+        ComponentManager<PhysicsComponent>.Index index = physicsComponent.GetComponentIndex(player);
         // Gravities and velocity come from JUMP_PARAMETERS so the demo jump arc differs from the
         // component defaults.
         physicsComponent.mRaiseGravities[index.Id] = JUMP_PARAMETERS.GetRaiseGravity();
         physicsComponent.mFallGravities[index.Id] = JUMP_PARAMETERS.GetFallGravity();
 
         JumpComponent jumpComponent = mScene.GetComponent<JumpComponent>();
-        ComponentManager<JumpComponent>.Index jumpIndex = jumpComponent.GetComponentIndex(pivot);
+        ComponentManager<JumpComponent>.Index jumpIndex = jumpComponent.GetComponentIndex(player);
         jumpComponent.mJumpVelocity[jumpIndex.Id] = JUMP_PARAMETERS.GetJumpVelocity();
         jumpComponent.mJumpTerminationVelocity[jumpIndex.Id] = JUMP_PARAMETERS.terminationVelocity;
     }

@@ -53,10 +53,9 @@ public class TutorialController : MonoBehaviour
         }
         mElementsCamera.orthographicSize = requiredZoom;
 
-        // Despite the variable name, this is the smaller side, so the level-shape texture is a
-        // square that fits inside the view.
-        float maxDimension = Mathf.Min(fullOffscreenTextureSize.x, fullOffscreenTextureSize.y);
-        mLevelShapeOffscreenTexture = CreateOffscreenTexture(new Vector2(maxDimension, maxDimension));
+        // The smaller side, so the level-shape texture is a square that fits inside the view.
+        float minDimension = Mathf.Min(fullOffscreenTextureSize.x, fullOffscreenTextureSize.y);
+        mLevelShapeOffscreenTexture = CreateOffscreenTexture(new Vector2(minDimension, minDimension));
         mCompleteOffscreenTexture = CreateOffscreenTexture(fullOffscreenTextureSize);
         
         mTargetImage.texture = mCompleteOffscreenTexture;
