@@ -80,11 +80,11 @@ public class CreditsPopup : MonoBehaviour
 			string rightText = CREDITS[i + 1];
 			// One row is built per pair, in array order; an empty pair gives a blank row that acts
 			// as a spacer between groups.
-			GameObject g = (GameObject)Instantiate(mCreditEntryPrefab, mContents);
+			GameObject entry = Instantiate(mCreditEntryPrefab, mContents);
 			// The entry prefab must have children named exactly LeftText and RightText with a Text
 			// component, or Find returns null here.
-			g.transform.Find("LeftText").GetComponent<Text>().text = leftText;
-			g.transform.Find("RightText").GetComponent<Text>().text = rightText;
+			entry.transform.Find("LeftText").GetComponent<Text>().text = leftText;
+			entry.transform.Find("RightText").GetComponent<Text>().text = rightText;
 		}
 	}
 }

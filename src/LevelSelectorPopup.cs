@@ -193,7 +193,7 @@ public class LevelSelectorPopup : MonoBehaviour
 	{
 		// Calculate how many rows we can fit on the screen at most when the width of the
 		// button is BUTTON_WIDTH. We also want the rows to always be exactly aligned with
-		// the size of the вuttons so they don't move when scrolling.
+		// the size of the buttons so they don't move when scrolling.
 		float fractionalRowCount = GetRowsPerPageByElementHeight(BUTTON_WIDTH);
 
 		// Calculate by how much we need to vertically adjust the height of the scroll view rect
@@ -212,8 +212,7 @@ public class LevelSelectorPopup : MonoBehaviour
 			// Calculate the size of a single row, which is equal to the height of the viewport,
 			// divided by the amount of rows visible in that viewport. This will keep the rows
 			// aligned with the viewport as long as the row count is an integer.
-			float newHeight = mScrollView.GetComponent<RectTransform>().rect.size.y / adjustedFractionalRowCount;
-			return newHeight;
+			return mScrollView.GetComponent<RectTransform>().rect.size.y / adjustedFractionalRowCount;
 		}
 		else
 		{

@@ -61,7 +61,7 @@ public class LevelTransition : MonoBehaviour {
     position.y = 0.0f;
     mLevelUp.transform.localPosition = position;
     mLevelUp.gameObject.SetActive(true);
-    // Alpha falls by one per second, so the label fades in about one second while rising 180 units
+    // Alpha falls by one per second, so the label fades out in about one second while rising 180 units
     // per second.
     while (mLevelUp.color.a > 0.0f) {
       var color = mLevelUp.color;

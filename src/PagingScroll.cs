@@ -66,7 +66,7 @@ public class PagingScroll : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
         // Target as a normalized position: with 4 pages, page 2 maps to 2/3. A single page stays
         // at 0.
-        mSnapTargetPosition = GetPageCount() > 1 ? (float) pageIndex / (float) ( GetPageCount() - 1) : 0.0f;
+        mSnapTargetPosition = GetPageCount() > 1 ? (float) pageIndex / (GetPageCount() - 1) : 0.0f;
         CurrentPage = pageIndex;
     }
 

@@ -22,9 +22,8 @@ public class TutorialLabelScaler : MonoBehaviour
         // Screen x of the world point at twice the radius; subtracting half the screen width gives
         // the diameter in pixels, assuming the camera is centred at x = 0.
         float levelDiameter = Camera.main.WorldToScreenPoint(new Vector3(levelRadius * 2, 0, 0)).x;
-        float referenceResolutionScale = 1;
         // Converts pixels to reference units: a 720 reference on a 1440 px screen halves the size.
-        referenceResolutionScale = mCanvasScaler.referenceResolution.x / Screen.width;
+        float referenceResolutionScale = mCanvasScaler.referenceResolution.x / Screen.width;
         levelDiameter = (levelDiameter - (Screen.width * 0.5f)) * referenceResolutionScale;
         const float LABEL_TO_LEVEL_DIAMETER_RATIO = 0.9f;
         levelDiameter *= LABEL_TO_LEVEL_DIAMETER_RATIO;
