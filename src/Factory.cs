@@ -110,8 +110,8 @@ public class Factory : MonoBehaviour
 		positionManager.mPositions[positionIndex.Id] = CalculateGroundPosition(position);
 
 		PlayerAnimationComponent animationComponent = mScene.GetComponent<PlayerAnimationComponent>();
-		ComponentManager<PlayerAnimationComponent>.Index newIndex = animationComponent.GetComponentIndex(entity);
-		animationComponent.mAnimators[newIndex.Id] = player.transform.GetComponentInChildren<Animator>();
+		ComponentManager<PlayerAnimationComponent>.Index animationComponentIndex = animationComponent.GetComponentIndex(entity);
+		animationComponent.mAnimators[animationComponentIndex.Id] = player.transform.GetComponentInChildren<Animator>();
 
 		// This must come after the transform is stored, because it reads the transform back from
 		// the position component to find the collision children.
@@ -306,11 +306,11 @@ public class Factory : MonoBehaviour
 			jumpComponent.mJumpSpeedIncreaseFactor[jumpComponentIndex.Id] = entityDefinition.jumpSpeedIncreaseFactor;
 		}
 
-		NpcInputComponent inputStateComponent = this.mScene.GetComponent<NpcInputComponent>();
-		ComponentManager<NpcInputComponent>.Index inputComponentIndex = inputStateComponent.GetComponentIndexOptional(entity);
-		if (inputComponentIndex.IsValid())
+		NpcInputComponent npcInputComponent = this.mScene.GetComponent<NpcInputComponent>();
+		ComponentManager<NpcInputComponent>.Index npcInputComponentIndex = npcInputComponent.GetComponentIndexOptional(entity);
+		if (npcInputComponentIndex.IsValid())
 		{
-			inputStateComponent.mJumpDelayInterval[inputComponentIndex.Id] = entityDefinition.jumpDelayInterval;
+			npcInputComponent.mJumpDelayInterval[npcInputComponentIndex.Id] = entityDefinition.jumpDelayInterval;
 		}
 
 		EntityLifetimeComponent entityLifetimeComponent = this.mScene.GetComponent<EntityLifetimeComponent>();
@@ -395,7 +395,7 @@ public class Factory : MonoBehaviour
 			scale = teleportEntityDefinition.scale
 		};
 
-		float exitPosition = RunAround.Utils.Math.Wrap(positionComponent.mPositions[positionComponentIndex.Id].x + teleportComponent.mExitPositions[teleportComponentIndex.Id], 6.2831855f);
+		float exitPosition = RunAround.Utils.Math.Wrap(positionComponent.mPositions[positionComponentIndex.Id].x + teleportComponent.mExitPositions[teleportComponentIndex.Id], 2 * Mathf.PI);
 		return CreateEntity(teleportExitEntityDefinition, new Vector2(exitPosition, mScene.GetObject<LevelShape>().Radius));
 	}
 
@@ -447,10 +447,10 @@ public class Factory : MonoBehaviour
 		ComponentManager<MovementComponent>.Index movementIndex = movementComponent.GetComponentIndex(entity);
 		movementComponent.mPerimeterVelocities[movementIndex.Id] = 1.0f;
 
-		TutorialRevolutionComponent rotationComponent = this.mScene.GetComponent<TutorialRevolutionComponent>();
-		ComponentManager<TutorialRevolutionComponent>.Index rotationIndex = rotationComponent.GetComponentIndex(entity);
-		rotationComponent.mLastPositions[rotationIndex.Id] = angle;
-		rotationComponent.mEndingPositions[rotationIndex.Id] = angle;
+		TutorialRevolutionComponent revolutionComponent = this.mScene.GetComponent<TutorialRevolutionComponent>();
+		ComponentManager<TutorialRevolutionComponent>.Index revolutionIndex = revolutionComponent.GetComponentIndex(entity);
+		revolutionComponent.mLastPositions[revolutionIndex.Id] = angle;
+		revolutionComponent.mEndingPositions[revolutionIndex.Id] = angle;
 
 		mScene.GetSystem<LineFillerSystem>().Snap(entity);
 

@@ -19,11 +19,11 @@ public class MovementSystem : Processor {
 	}
 
 	override public void RunFrame() {
-		for (var positionIndex = new ComponentManager<MovementComponent>.Index();
-		     positionIndex < mMovementComponent.GetComponentCount();
-		     ++positionIndex) {
+		for (var mainIndex = new ComponentManager<MovementComponent>.Index();
+		     mainIndex < mMovementComponent.GetComponentCount();
+		     ++mainIndex) {
 			
-			var entity = mMovementComponent.GetOwner(positionIndex);
+			var entity = mMovementComponent.GetOwner(mainIndex);
 			var complementIndex = mPositionComponent.GetComponentIndex(entity);
 			var position = mPositionComponent.mPositions[complementIndex.Id];
 
@@ -38,7 +38,7 @@ public class MovementSystem : Processor {
 				heightFactor = (mLevelShape.Radius / position.y - 1) * mJumpComponent.mJumpSpeedIncreaseFactor[jumpIndex.Id] + 1;
 			}
 
-			var adjustedVelocity = mMovementComponent.mPerimeterVelocities[positionIndex.Id] * heightFactor;
+			var adjustedVelocity = mMovementComponent.mPerimeterVelocities[mainIndex.Id] * heightFactor;
 			position.x += adjustedVelocity * Time.deltaTime;
 			position.x = position.x.Wrap(2*Mathf.PI);
 			

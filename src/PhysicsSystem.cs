@@ -19,11 +19,11 @@ public class PhysicsSystem : Processor {
 	}
 	
 	override public void RunFrame() {
-		for (var positionIndex = new ComponentManager<PhysicsComponent>.Index();
-			positionIndex < mPhysicsComponent.GetComponentCount();
-			++positionIndex) {
+		for (var mainIndex = new ComponentManager<PhysicsComponent>.Index();
+			mainIndex < mPhysicsComponent.GetComponentCount();
+			++mainIndex) {
 				
-			var entity = mPhysicsComponent.GetOwner(positionIndex);
+			var entity = mPhysicsComponent.GetOwner(mainIndex);
 			var complementaryIndex = mPositionComponent.GetComponentIndex(entity);
 
 			float terminationVelocity = 0f;
@@ -33,15 +33,15 @@ public class PhysicsSystem : Processor {
 			}
 			// Rising faster than the termination velocity uses raise gravity, and anything else
 			// uses fall gravity. Entities without a jump component compare against 0.
-			if (mPhysicsComponent.mVerticalVelocities[positionIndex.Id] <= -terminationVelocity) {
-				mPhysicsComponent.mVerticalVelocities[positionIndex.Id] += mPhysicsComponent.mRaiseGravities[positionIndex.Id] * Time.deltaTime;
+			if (mPhysicsComponent.mVerticalVelocities[mainIndex.Id] <= -terminationVelocity) {
+				mPhysicsComponent.mVerticalVelocities[mainIndex.Id] += mPhysicsComponent.mRaiseGravities[mainIndex.Id] * Time.deltaTime;
 			}
 			else {
-				mPhysicsComponent.mVerticalVelocities[positionIndex.Id] += mPhysicsComponent.mFallGravities[positionIndex.Id] * Time.deltaTime;
+				mPhysicsComponent.mVerticalVelocities[mainIndex.Id] += mPhysicsComponent.mFallGravities[mainIndex.Id] * Time.deltaTime;
 			}
 			
 			var position = mPositionComponent.mPositions[complementaryIndex.Id];
-			position.y += mPhysicsComponent.mVerticalVelocities[positionIndex.Id] * Time.deltaTime;
+			position.y += mPhysicsComponent.mVerticalVelocities[mainIndex.Id] * Time.deltaTime;
 			// The rim acts as the ground: y is clamped to Radius, and velocity is left for
 			// JumpSystem to check.
 			position.y = Mathf.Min(position.y, mLevelShape.Radius);
@@ -49,7 +49,7 @@ public class PhysicsSystem : Processor {
 			
 			// A tolerance of 0.03 below the rim still counts as grounded, so small rounding does
 			// not break the landed state.
-			mPhysicsComponent.mIsGrounded[positionIndex.Id] = position.y >= mLevelShape.Radius - 0.03;
+			mPhysicsComponent.mIsGrounded[mainIndex.Id] = position.y >= mLevelShape.Radius - 0.03;
 		}
 	}
 }

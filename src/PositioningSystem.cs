@@ -14,16 +14,16 @@ public class PositioningSystem : Processor {
 	}
 
 	override public void RunFrame() {
-		for (var complement = new ComponentManager<PositionComponent>.Index();
-			complement < mPositionComponent.GetComponentCount();
-			++complement) {
-			var position = mPositionComponent.mPositions[complement.Id];
+		for (var mainIndex = new ComponentManager<PositionComponent>.Index();
+			mainIndex < mPositionComponent.GetComponentCount();
+			++mainIndex) {
+			var position = mPositionComponent.mPositions[mainIndex.Id];
 			var offset = new Vector2(Mathf.Cos(position.x), Mathf.Sin(position.x));
-			var transform = mPositionComponent.mTransforms[complement.Id];
+			var transform = mPositionComponent.mTransforms[mainIndex.Id];
 			transform.localPosition = offset * position.y;
 			// The 90 degree offset makes a rotation of 0 point the sprite's up along the angle 0
 			// direction.
-			transform.rotation = Quaternion.Euler(new Vector3(0, 0, mPositionComponent.mRotations[complement.Id] * Mathf.Rad2Deg - 90));
+			transform.rotation = Quaternion.Euler(new Vector3(0, 0, mPositionComponent.mRotations[mainIndex.Id] * Mathf.Rad2Deg - 90));
 		}
 	}
 }

@@ -42,10 +42,10 @@ public class ReappearanceSystem : Processor {
             // The lookup happens before destruction, because afterwards the entity's components
             // are gone.
             var reappearanceIndex = mReappearanceComponent.GetComponentIndex(entity);
-            var spawnerEntity = mReappearanceComponent.mDefinitionEntities[reappearanceIndex.Id];
+            var definitionEntity = mReappearanceComponent.mDefinitionEntities[reappearanceIndex.Id];
 
             mEntityManager.DestroyEntity(entity);
-            var reappearanceDefinitionIndex = mEntityDefinitionComponent.GetComponentIndex(spawnerEntity);
+            var reappearanceDefinitionIndex = mEntityDefinitionComponent.GetComponentIndex(definitionEntity);
             var entityDefinition = mEntityDefinitionComponent.mEntityDefinitions[reappearanceDefinitionIndex.Id];
             if (entityDefinition.reappearanceCount > 0) {
                 // Reappearances wait reappearanceDelay instead of the first appearance delay.
@@ -54,9 +54,9 @@ public class ReappearanceSystem : Processor {
                 // EntityDefinition is copied by value and must be written back, or the count
                 // change would be lost.
                 mEntityDefinitionComponent.mEntityDefinitions[reappearanceDefinitionIndex.Id] = entityDefinition;
-                mFactory.CreateSpawner(Random.Range(0, 2 * Mathf.PI), spawnerEntity);
+                mFactory.CreateSpawner(Random.Range(0, 2 * Mathf.PI), definitionEntity);
             } else {
-                mEntityManager.DestroyEntity(spawnerEntity);
+                mEntityManager.DestroyEntity(definitionEntity);
             }
 		}
         mExpiredEntities.Clear();
