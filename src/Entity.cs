@@ -42,7 +42,7 @@ public struct Entity : IEquatable<Entity>
 
 	public override bool Equals(object obj)
 	{
-		return obj is Entity && Equals((Entity)obj);
+		return obj is Entity other && Equals(other);
 	}
 
 	public override int GetHashCode()

@@ -28,8 +28,7 @@ public static class EntityUtils
     /// </summary>
     public static EntityType GetEntityTypeFromString(string entityTypeString)
     {
-        int i = Array.IndexOf(ENTITY_TYPES, entityTypeString);
-        return (EntityType)i;
+        return (EntityType)Array.IndexOf(ENTITY_TYPES, entityTypeString);
     }
 
     public static string GetEntityTypeString(EntityType entityType)

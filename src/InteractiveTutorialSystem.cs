@@ -126,7 +126,7 @@ public class InteractiveTutorialSystem : Processor
             // difference is -0.05 and input stays active.
             if (angularDistanceSigned >= 0.0f && Mathf.Abs(angularDistanceSigned) < Mathf.PI)
             {
-                mInteractiveTutorialComponent.mInputActive[0] = false;
+                mInteractiveTutorialComponent.mInputActive[tutorialIndex.Id] = false;
             }
         }
         else

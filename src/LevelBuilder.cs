@@ -50,13 +50,13 @@ public struct LevelBuilder
 		Entity lineWarningSign =
 			this.mScene.GetComponent<SpawnerComponent>().GetOwner(new ComponentManager<SpawnerComponent>.Index(0));
 		PositionComponent positionManager = this.mScene.GetComponent<PositionComponent>();
-		ComponentManager<PositionComponent>.Index newPosition = positionManager.GetComponentIndex(lineWarningSign);
+		ComponentManager<PositionComponent>.Index positionIndex = positionManager.GetComponentIndex(lineWarningSign);
 		// cap to only be a little earlier than the first line element    
-		positionManager.mPositions[newPosition.Id].x = playerInfo.position + 1.3962634f;
+		positionManager.mPositions[positionIndex.Id].x = playerInfo.position + 1.3962634f;
 
 		Entity interactiveEntity = this.mScene.GetEntityManager().CreateEntity();
-		InteractiveTutorialComponent itc = this.mScene.GetComponent<InteractiveTutorialComponent>();
-		itc.CreateComponent(interactiveEntity);
+		InteractiveTutorialComponent interactiveTutorialComponent = this.mScene.GetComponent<InteractiveTutorialComponent>();
+		interactiveTutorialComponent.CreateComponent(interactiveEntity);
 	}
 
 	private void SpawnPlayer(PlayerInfo playerInfo, Normerix.Player player)
@@ -97,10 +97,9 @@ public struct LevelBuilder
 		}
 	}
     
-	private void SpawnElement(float playerPosition, Normerix.GameElement gameElement, int elementIndex, float shapeRadius)
+	private void SpawnElement(float playerPosition, Normerix.GameElement element, int elementIndex, float shapeRadius)
 	{
 		Factory factory = this.mScene.GetObject<Factory>();
-		GameElement element = gameElement;
 		EntityDefinition entityDefinition = new EntityDefinition
 		{
 			entityType = EntityUtils.GetEntityTypeFromString(element.item),
@@ -131,7 +130,7 @@ public struct LevelBuilder
 		};
 
 		// The offset from the player is in degrees. The sum is wrapped into 0 to 2π radians.
-		float angle = RunAround.Utils.Math.Wrap(playerPosition + UnityEngine.Random.Range(element.position[0], element.position[1]) * Mathf.Deg2Rad, 6.2831855f);
+		float angle = RunAround.Utils.Math.Wrap(playerPosition + UnityEngine.Random.Range(element.position[0], element.position[1]) * Mathf.Deg2Rad, 2 * Mathf.PI);
 		// Ground types first get a warning sign that spawns them later. Cannons are created at
 		// once near the centre, at 4% of the radius, facing outwards.
 		if (IsGroundEntity(entityDefinition.entityType))
