@@ -68,7 +68,7 @@ public class AnalyticsController : MonoBehaviour
         SkipLevelController.Instance.OnLevelSkipped += OnLevelSkipped;
         mInteractiveTutorialSystem.OnTutorialStepReached += OnTutorialStepReached;
         mKillSystem.OnPlayerKilled += OnPlayerKilled;
-        ReviveEventDispatcher.OnRevivePointReached += OnRevivePointRached;
+        ReviveEventDispatcher.OnRevivePointReached += OnRevivePointReached;
 
         UiEventDispatcher.OnClick += OnUiButtonClick;
         UiEventDispatcher.OnPopup += OnUiPopupOpen;
@@ -93,7 +93,7 @@ public class AnalyticsController : MonoBehaviour
 
     private void OnDestroy()
     {
-        ReviveEventDispatcher.OnRevivePointReached -= OnRevivePointRached;
+        ReviveEventDispatcher.OnRevivePointReached -= OnRevivePointReached;
         UiEventDispatcher.OnClick -= OnUiButtonClick;
         UiEventDispatcher.OnPopup -= OnUiPopupOpen;
         RvService.OnRvImpression -= OnRvImpression;
@@ -106,9 +106,9 @@ public class AnalyticsController : MonoBehaviour
         StarterPackPopup.OnStarterPackItemClicked -= OnStarterPackItemClicked;
     }
 
-    private void OnGameStateChanged(GameState mState)
+    private void OnGameStateChanged(GameState state)
     {
-        if (mState == GameState.LevelSelection)
+        if (state == GameState.LevelSelection)
         {
             mMissionEntryTypeState = MissionContinuation.None;
             mMissionEntryType = MissionEntryScreen.LevelSelection;
@@ -424,11 +424,11 @@ public class AnalyticsController : MonoBehaviour
         return eventParameters;
     }
 
-    private void OnRevivePointRached(ReviveStatus reviveState)
+    private void OnRevivePointReached(ReviveStatus reviveStatus)
     {
         Dictionary<string, object> eventParameters = CreateMissionEventParameters(ProfileState.CurrentLevel);
         // Throws if the status value falls outside the four known states.
-        eventParameters.Add("reviveOffered", REVIVE_STATES[(int)reviveState]);
+        eventParameters.Add("reviveOffered", REVIVE_STATES[(int)reviveStatus]);
         eventParameters.Add("terminationReason", mLastTerminationReason);
         eventParameters.Add("missionPlayTime", CalculateMissionPlayTime());
         AnalyticsService.Instance.LogEvent("missionFailed", eventParameters);

@@ -320,26 +320,26 @@ public class AppInit : MonoBehaviour {
       var responseVariantName = eventParams["responseVariantName"] as string;
 
       // 1 marks a cached response, 0 a fresh one or one lacking the flag.
-      int signal = 0;
+      int timedOut = 0;
       try {
-        var cachedValue = (bool)response["isCachedResponse"];
-        if (cachedValue) {
-          signal = 1;
+        var isCachedResponse = (bool)response["isCachedResponse"];
+        if (isCachedResponse) {
+          timedOut = 1;
         } else {
-          signal = 0;
+          timedOut = 0;
         }
       } catch (Exception) {
-        signal = 0;
+        timedOut = 0;
       }
 
       try {
         var normerixVersion = parameters["normerixVersion"] as string;
         MissionConfig.Instance.UseOptionId(normerixVersion, responseVariantName);
-        mAnalyticsController.LogEngageResponseStatus(signal, MissionConfig.Instance.GetVariantName());
+        mAnalyticsController.LogEngageResponseStatus(timedOut, MissionConfig.Instance.GetVariantName());
       } catch (Exception) {
         // Keeps the variant name from the response even when the version parameter cannot be used.
         SetDefaultABOption(responseVariantName);
-        mAnalyticsController.LogEngageResponseStatus(signal, MissionConfig.Instance.GetVariantName());
+        mAnalyticsController.LogEngageResponseStatus(timedOut, MissionConfig.Instance.GetVariantName());
       }
     } catch (Exception) {
       // The outer failure means even the variant name was unreadable, so both the name and the

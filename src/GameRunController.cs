@@ -181,8 +181,7 @@ public class GameRunController : MonoBehaviour
 
   private Vector2 PositionFromAngle(Single angle)
   {
-    Single randomHeight = mLevelShape.Radius;
-    return new Vector2(angle * Mathf.Deg2Rad, randomHeight);
+    return new Vector2(angle * Mathf.Deg2Rad, mLevelShape.Radius);
   }
 
 

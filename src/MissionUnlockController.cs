@@ -18,16 +18,16 @@ public class MissionUnlockController : MonoBehaviour {
 
         // levelIndex is zero-based, so finishing index 2 (level 3) announces and index 6 (level 7)
         // unlocks.
-        int nextLevelNumber = levelIndex + 1;
+        int levelNumber = levelIndex + 1;
 
         // Announce missions
-        if (nextLevelNumber >= 3)
+        if (levelNumber >= 3)
         {
             MissionState.Instance.MarkMissionReadyForAnnouncement(MissionId.HarmlessSpree);
         }
 
         // Unlock missions
-        if (nextLevelNumber >= 7)
+        if (levelNumber >= 7)
         {
             MissionState.Instance.MarkMissionReadyToUnlock(MissionId.HarmlessSpree);
         }

@@ -6,9 +6,9 @@ using System;
 public static class ReviveEventDispatcher {
   public static event Action<ReviveStatus> OnRevivePointReached;
 
-  public static void NotifyRevivePointReached(ReviveStatus reviveState) {
+  public static void NotifyRevivePointReached(ReviveStatus reviveStatus) {
     if (OnRevivePointReached != null) {
-      OnRevivePointReached(reviveState);
+      OnRevivePointReached(reviveStatus);
     }
   }
 }

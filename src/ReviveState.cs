@@ -47,7 +47,7 @@ public class ReviveState : MonoBehaviour {
 
     public void NotifyRevivePointReached(float minimumRequiredScore)
     {
-        ReviveEventDispatcher.NotifyRevivePointReached(DetermineReviveState(minimumRequiredScore));
+        ReviveEventDispatcher.NotifyRevivePointReached(DetermineReviveStatus(minimumRequiredScore));
     }
 
     private bool HasRevives()
@@ -56,7 +56,7 @@ public class ReviveState : MonoBehaviour {
         return mCurrentReviveIndex < MAX_REVIVES;
     }
 
-    private ReviveStatus DetermineReviveState(float minimumRequiredScore)
+    private ReviveStatus DetermineReviveStatus(float minimumRequiredScore)
     {
         // Score is checked first, so a low score is reported as NotOffered even with no revives
         // left.

@@ -106,11 +106,11 @@ public static class SkinState {
         if (IsSkinAvailable(skin) && !IsSkinUnlocked(skin)) {
             mUnlockedSkins.Add(skin.ToString());
 
-            SkinLockState skl = new SkinLockState{
+            SkinLockState skinLockState = new SkinLockState{
                 unlockedSkins = mUnlockedSkins.ToArray()
             };
 
-            var json = JsonUtility.ToJson(skl);
+            var json = JsonUtility.ToJson(skinLockState);
             PlayerPrefs.SetString(UNLOCKED_SKINS_KEY, json);
 
             mPendingSkin = skin;

@@ -243,19 +243,19 @@ public class Statistics : MonoBehaviour {
         
         // Calendar-day difference; for example, a last play yesterday at 23:59 and now 00:01 gives
         // 1. It must be read before LastDatePlayed is overwritten.
-        int dayOfYearDifference = (now.Date - LastDatePlayed.Date).Days;
+        int dayDifference = (now.Date - LastDatePlayed.Date).Days;
         
         LastDatePlayed = now;
 
-        if (dayOfYearDifference > 1) {
+        if (dayDifference > 1) {
             DaysPlayedInARow = 1;
-        } else if (dayOfYearDifference == 1) {
+        } else if (dayDifference == 1) {
             DaysPlayedInARow++;
         }
 
         // A new day clears the distinct levels passed today; a difference of 0 or less changes
         // nothing.
-        if (dayOfYearDifference > 0) {
+        if (dayDifference > 0) {
             mData.levelsPassedToday.Clear();
             Save();
         }
