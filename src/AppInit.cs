@@ -417,8 +417,8 @@ public class AppInit : MonoBehaviour {
 
   void OnPsdkReady() {
     mMenuPopup.SetPrivacyMode(PSDKMgr.Instance.GetConsentService().ShouldShowPrivacyPolicyOption()
-                                                  ? PrivacyMode.MenuPopupPrivacyPolicyButton
-                                                  : PrivacyMode.MenuPopupPrivacySettingsButton);
+                                                  ? PrivacyMode.PrivacyPolicy
+                                                  : PrivacyMode.PrivacySettings);
     PSDKMgr.Instance.GetBannersService().Show();
     ShowLocation(SESSION_START);
   }

@@ -109,7 +109,7 @@ public class GameRunController : MonoBehaviour
     // to finish.
     InterstitialCallback callback = new InterstitialCallback(() => StartLevelImpl(levelIndex, levelMode, challengeType, playerInfo));
     // Only normal starts show the pre-level ad; revives start straight away.
-    if (levelMode == LevelMode.Normal) {
+    if (levelMode == LevelMode.New) {
       InterstitialService.Instance.ShowInterstitial("preLevel", callback);
     } else {
       callback.Invoke();

@@ -89,7 +89,7 @@ public class GameRunView : MonoBehaviour
 
     private void OnLevelStarted(LevelMode levelMode, ChallengeType challengeType)
 	{
-		if (challengeType == ChallengeType.None)
+		if (challengeType == ChallengeType.Regular)
 		{
 			mCurrentLevelImage.gameObject.SetActive(true);
 		}

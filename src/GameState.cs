@@ -13,9 +13,5 @@ public enum GameState
 	/// <summary>
 	/// A screen before a run, which the RV tooltip checks for; the game never enters it.
 	/// </summary>
-	PreGameRun,
-	/// <summary>
-	/// The title screen is the main menu.
-	/// </summary>
-	MainMenu = Title
+	PreGameRun
 }

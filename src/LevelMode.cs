@@ -4,19 +4,15 @@
 /// </summary>
 public enum LevelMode
 {
+	/// <summary>
+	/// A fresh start, not a revive or a retry (also the next level after a successful run): the
+	/// only start that shows the pre-level ad.
+	/// </summary>
 	New,
 	Revive,
 	/// <summary>
 	/// A retry after a failed run.
 	/// </summary>
 	Practice,
-	CoinsRevive,
-	/// <summary>
-	/// A fresh start, not a revive or a retry: the only start that shows the pre-level ad.
-	/// </summary>
-	Normal = New,
-	/// <summary>
-	/// The next level, started from the screen after a successful run.
-	/// </summary>
-	Play = New
+	CoinsRevive
 }

@@ -62,7 +62,7 @@ public class MissionIndicator : MonoBehaviour {
     private void OnGameStateChanged(GameState state)
     {
         // Only shown on the main menu and after a level ends, never during play.
-        mIsActive = state == GameState.MainMenu || state == GameState.LevelSuccessful || state == GameState.LevelFailed;
+        mIsActive = state == GameState.Title || state == GameState.LevelSuccessful || state == GameState.LevelFailed;
         UpdateView();
     }
 

@@ -11,7 +11,7 @@ public class MissionUnlockController : MonoBehaviour {
     private void OnLevelSuccessful(ChallengeType challengeType, int levelIndex)
     {
         // Only normal levels count; mission and other challenge levels never announce or unlock.
-        if (challengeType != ChallengeType.Normal)
+        if (challengeType != ChallengeType.Regular)
         {
             return;
         }

@@ -64,7 +64,7 @@ public class PostGameRunScreen : MonoBehaviour
         {
             // Success moves on to play the next level; failure starts practice mode.
             OnStartLevelButtonClicked(mPostGameRunStatus == PostGameRunStatus.Success
-                                          ? LevelMode.Play
+                                          ? LevelMode.New
                                           : LevelMode.Practice);
         }
     }

@@ -4,10 +4,5 @@
 public enum PrivacyMode
 {
 	PrivacyPolicy,
-	PrivacySettings,
-	/// <summary>
-	/// The names AppInit passes to MenuPopup.SetPrivacyMode.
-	/// </summary>
-	MenuPopupPrivacyPolicyButton = PrivacyPolicy,
-	MenuPopupPrivacySettingsButton = PrivacySettings
+	PrivacySettings
 }

@@ -110,7 +110,7 @@ public class RevivePopup : MonoBehaviour
         if (RvService.Instance.IsRvAvailable())
         {
             RvService.Instance.ShowRv(CreateRvInfo(0), delegate(bool isSuccess) {
-                ReviveResult reviveResult = isSuccess ? ReviveResult.RvRevive : ReviveResult.Stop;
+                ReviveResult reviveResult = isSuccess ? ReviveResult.Revive : ReviveResult.Stop;
                 NotifyReviveResult(reviveResult);
                 });
         }

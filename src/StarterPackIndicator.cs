@@ -38,7 +38,7 @@ public class StarterPackIndicator : MonoBehaviour
 	{
 		// The indicator is shown only on the menu and on the screens after a level, and only while
 		// the offer is active.
-		mIsActive = (state == GameState.MainMenu || state == GameState.LevelSuccessful || state == GameState.LevelFailed);
+		mIsActive = (state == GameState.Title || state == GameState.LevelSuccessful || state == GameState.LevelFailed);
 		UpdateView();
 	}
 

@@ -287,7 +287,7 @@ public class Statistics : MonoBehaviour {
     private void OnLevelSuccessful(ChallengeType challengeType, int levelIndex) {
         // Only progression levels count toward today's passes, but rebound and teleport totals are
         // still saved at the end of any successful run.
-        if (challengeType != ChallengeType.Progression) {
+        if (challengeType != ChallengeType.Regular) {
             SavePostGameRunDataAndNotifyChanges();
             return; // Not significant
         }

@@ -157,7 +157,7 @@ public class GameplayJobsTests
 		TestScene.AssertNoException(output);
 	}
 
-	// A watched rewarded video (ReviveResult.RvRevive) revives the runner for free.
+	// A watched rewarded video (ReviveResult.Revive) revives the runner for free.
 	[Fact]
 	public void ReviveWithAVideoContinuesTheRun()
 	{
