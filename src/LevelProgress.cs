@@ -33,10 +33,10 @@ public class SpanList : List<Span> {
     /// <summary>
     /// Search for the index where the given value fits within the spans at this point in time.
     /// If the value is part of a span, its index will be returned, if not, the index where the
-    /// alpha, if added to this list, should be placed.
+    /// value, if added to this list, should be placed.
     /// </summary>
-    /// <param name="value">Alpha for which to search.</param>
-    /// <returns>The index of the element in this list that should hold the found alpha.</returns>
+    /// <param name="value">Value for which to search.</param>
+    /// <returns>The index of the element in this list that should hold the found value.</returns>
     public int FindLowerBound(float value) {
         int start = 0;
         int end = Count - 1;
@@ -66,8 +66,8 @@ public class SpanList : List<Span> {
     /// <summary>
     /// Search for the index where the given value does not fit the spans at this point in time, but the previous value does.
     /// </summary>
-    /// <param name="value">Alpha for which to search.</param>
-    /// <returns>The index of the element in this list where alpha is <b>not</b> part of the span.</returns>
+    /// <param name="value">Value for which to search.</param>
+    /// <returns>The index of the element in this list where the value is <b>not</b> part of the span.</returns>
     public int FindUpperBound(float value) {
         int start = 0;
         int end = Count - 1;

@@ -7,8 +7,7 @@ using UnityEngine;
 public class SpawnerComponent : ComponentManager<SpawnerComponent>
 {
     /// <summary>
-    /// Arrays are allocated at size 1; presumably the base class grows them as components are
-    /// created.
+    /// Arrays are allocated at size 1; the base class grows them as components are created.
     /// </summary>
     public Entity[] mDefinitionEntities = new Entity[1];
     public float[] mRemainingAppearanceDelay = new float[1];

@@ -84,8 +84,7 @@ public class SpawnerSystem : Processor
                 ComponentManager<IndentComponent>.Index indentIndex = mIndentComponent.GetComponentIndexOptional(entity);
                 if (indentIndex.IsValid())
                 {
-                    // Marks the spawned entity as already indented, presumably so it is not
-                    // indented again.
+                    // Marks the spawned entity as already indented, so it is not indented again.
                     mIndentComponent.mAlreadyIndentedFlags[indentIndex.Id] = true;
                 }
             }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Scripted jump input for the tutorial; the 1 passed to base is presumably a capacity.
+/// Scripted jump input for the tutorial; the 1 passed to base is its capacity.
 /// </summary>
 public class TutorialInputComponent : ComponentManager<TutorialInputComponent>
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Normerix
 {
   /// <summary>
-  /// Two-element arrays appear to hold a value range, read by code that builds the level.
+  /// Two-element arrays hold a value range, read by code that builds the level.
   /// </summary>
   [Serializable]
   public class Indicator
